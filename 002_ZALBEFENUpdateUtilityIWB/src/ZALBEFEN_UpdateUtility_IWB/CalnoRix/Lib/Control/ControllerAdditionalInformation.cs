@@ -1,0 +1,7 @@
+namespace CalnoRix
+{
+    public struct ControllerAdditionalInformation
+    {
+        public bool isMatrixSwitchingEnabled;
+    }
+}

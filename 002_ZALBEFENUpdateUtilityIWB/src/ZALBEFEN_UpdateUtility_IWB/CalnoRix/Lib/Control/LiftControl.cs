@@ -1,0 +1,9 @@
+namespace CalnoRix
+{
+    public enum LifterAction
+    {
+        Stop = 0,
+        Up,
+        Down,
+    }
+}
