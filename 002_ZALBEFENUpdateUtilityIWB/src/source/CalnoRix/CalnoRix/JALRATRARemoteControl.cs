@@ -10,6 +10,45 @@ namespace CalnoRix
             Nack = 0x0B,
         }
 
+        // Byte 1 of a packet from the device
+        private enum PacketType : byte
+        {
+            PACKET_STATUS = 0x08,   // answer to GET_MODEL_ID
+            PACKET_VERSION = 0x09,  // answer to GET_VERSION
+            PACKET_ANSWER = 0x0A,   // answer to a command, its code in byte 3
+            PACKET_ERROR = (byte)ReplyCode.Nack,
+            PACKET_RESPONSE = (byte)ReplyCode.Ack,
+        }
+
+        // Byte 3 of a PACKET_ANSWER: the request's Command, or the RMS board's notification item
+        private enum CommandCode : byte
+        {
+            GET_RECORDING_FILES_INFORMATION = (byte)Command.GET_RECORDING_DISK_INFORMATION,
+            GET_RECORDING_FILE_INFORMATION = (byte)Command.GET_RECORDING_FILE_INFORMATION,
+            GET_RECORDING_FILE_START_INFORMATION = (byte)Command.GET_MOVING_RECORDING_FILE_STATUS,
+            GET_STREAMING_PIP_CONFIG = (byte)Command.GET_PIP_CONFIGURATION,
+            GET_STATUS = (byte)Command.GET_STATUS,
+            GET_AUDIO_CONFIGURATION = (byte)Command.GET_AUDIO_STATUS,
+            GET_MAC_ADDRESS = (byte)Command.GET_MAC_ADDRESS,
+            GET_IP_CONFIGURATION = (byte)Command.GET_IP_CONFIGURATION,
+            GET_RMS_IP_CONFIGURATION = (byte)Command.GET_RMS_IP_CONFIGURATION,
+            GET_PROJECTOR_CONFIGURATION = (byte)Command.GET_PROJECTOR_CONFIGURATION,
+            GET_SCREEN_ELEVATOR_CONFIGURATION = (byte)Command.GET_SCREEN_ELEVATOR_CONFIGURATION,
+            GET_IR_DATA = (byte)Command.GET_IR_DATA,
+            GET_GENERAL_CONFIGURATION = (byte)Command.GET_GENERAL_CONFIGURATION,
+            GET_RMS_VERSION = (byte)Command.GET_RMS_FIRMWARE_VERSION,
+            CHECK_RMS_USB_MEMORY = (byte)Command.CHECK_RMS_USB_MEMORY,
+            GET_STREAMING_CAMERA_CONFIG = (byte)Command.GET_CAMERA_CONFIGURATION,
+            GET_STREAMING_OSD_LAYOUT = (byte)Command.GET_STREAMING_OSD_CONFIGURATION,
+            GET_STREAMING_FTP_CONFIG = (byte)Command.GET_FILE_TRANSFER_CONFIGURATION,
+            GET_STREAMING_DISPLAY_CONFIG = (byte)Command.GET_STREAMING_DISPLAY_CONFIGURATION,
+            DELETE_RECORDING_FILES = (byte)NotificationItem.RSBNOT_DELETE_ALL_RECORDING_FILES_RESULT,
+            COPY_USB_UPDATE_FILES = (byte)NotificationItem.RSBNOT_USB_IMAGE_COPY_RESULT,
+            COPY_FTP_SERVER_UPDATE_FILES = (byte)NotificationItem.RSBNOT_FTP_SERVER_IMAGE_COPY_RESULT,
+            AUTO_BOOT_RMS = (byte)NotificationItem.RSBNOT_DM8148_BOOTING_END,
+            CURRENT_WEIGHT_TO_IR_INPUT_VALUE = 0x8A,
+        }
+
         private enum InputSelection : int
         {
             DESKTOP = 0,
@@ -205,6 +244,11 @@ namespace CalnoRix
             RECORDING_PROFILE_CONFIGURATION = 28,
             IWB_INFORMATION = 32,
             IWB_SYSTEM_CONFIGURATION = 33,
+
+            // byte 3 of a PACKET_ANSWER carrying an IWB message
+            GET_REQUEST_RESPONSE = (int)Command.IWB_MT_REQUEST_RESPONSE,
+            GET_NOTIFICATION = (int)Command.IWB_MT_INQUIRY_RESPONSE,
+            IWB_NOTIFICATION = (int)Command.IWB_MT_NOTIFICATION,
         }
 
         // RSBMSG_MT_NOTIFICATION // 117 (0x75)
