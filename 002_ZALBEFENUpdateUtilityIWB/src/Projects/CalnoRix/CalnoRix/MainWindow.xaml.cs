@@ -1,10 +1,3 @@
-using VelriMex.Communication;
-using VelriMex.COMManager;
-using VelriMex.Networking;
-using VelriMex.OSManager;
-using VelriMex.Utilities;
-using IWBAdmin;
-using IWBAdmin.Serialization.V1;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
