@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 using System.Security;
 using System.Threading;
 using System.Threading.Tasks;
-using CalnoRix.Properties;
 using Microsoft.Win32;
 
 namespace CalnoRix
@@ -62,7 +61,7 @@ namespace CalnoRix
             get
             {
                 string path = Path.GetDirectoryName(Environment.GetCommandLineArgs()[0]);
-                path.TrimEnd('\\');
+                path = path.TrimEnd('\\');
 
                 return path;
             }
@@ -169,7 +168,7 @@ namespace CalnoRix
             {
                 if (String.IsNullOrEmpty(browserFullPath))
                 {
-                    process = Process.Start(url);
+                    process = Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
                 }
                 else
                 {
