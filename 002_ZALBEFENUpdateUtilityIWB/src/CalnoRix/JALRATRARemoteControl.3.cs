@@ -57,9 +57,9 @@ namespace CalnoRix
 					}
 
 					// VERSION acquired event
-					if (e_OnVersionReceived != null)
+					if (FirmwareVersionGot != null)
 					{
-						e_OnVersionReceived(this, packet[2], packet[3]);
+						FirmwareVersionGot(this, packet[2], packet[3]);
 					}
 
 					switch (packet[0])
@@ -162,9 +162,9 @@ namespace CalnoRix
 							zalbefenStatus.indexSelectedAVPlayer = packet[14];
 
 							// STATUS acquired event
-							if (e_OnStatusReceived != null)
+							if (StatusChanged != null)
 							{
-								e_OnStatusReceived(this, zalbefenStatus);
+								StatusChanged(this, zalbefenStatus);
 							}
 
 							SendCommand(Command.GET_GENERAL_CONFIGURATION);
@@ -173,9 +173,9 @@ namespace CalnoRix
 						{
 							zalbefenStatus.inputSelection = packet[4];
 							// STATUS acquired event
-							if (e_OnStatusReceived != null)
+							if (StatusChanged != null)
 							{
-								e_OnStatusReceived(this, zalbefenStatus);
+								StatusChanged(this, zalbefenStatus);
 							}
 
 							SendCommand(Command.GET_AUDIO_STATUS);
@@ -285,9 +285,9 @@ namespace CalnoRix
 						}
 						
 						// GENERAL CONFIG acquired event
-						if (e_OnGeneralConfigReceived != null)
+						if (GeneralConfigurationGot != null)
 						{
-							e_OnGeneralConfigReceived(this, generalConfig);
+							GeneralConfigurationGot(this, generalConfig);
 						}
 
 						// Send request to ask AUDIO STATUS
@@ -315,9 +315,9 @@ namespace CalnoRix
 						}
 
 						// AUDIO CONFIG acquired event
-						if (e_OnAudioStatusReceived != null)
+						if (AudioStatusChanged != null)
 						{
-							e_OnAudioStatusReceived(this, audioStatus);
+							AudioStatusChanged(this, audioStatus);
 						}
 
 						// Send request to ask CONTROLLER MAC ADDRESS
@@ -333,9 +333,9 @@ namespace CalnoRix
 						macAddress[5] = packet[9];
 
 						// CONTROLLER MAC ADDRESS acquired event
-						if (e_OnMACAddressReceived != null)
+						if (MACAddressGot != null)
 						{
-							e_OnMACAddressReceived(this, macAddress);
+							MACAddressGot(this, macAddress);
 						}
 
 						// Send request to ask IP CONFIG
@@ -370,9 +370,9 @@ namespace CalnoRix
 						ipConfig.connectionPort |= (ushort)(packet[18] << 8);
 
 						// IP CONNECTION CONFIG acquired event
-						if (e_OnIPConfigReceived != null)
+						if (IPConfigurationGot != null)
 						{
-							e_OnIPConfigReceived(this, ipConfig);
+							IPConfigurationGot(this, ipConfig);
 						}
 
 						if (_controllerModel == ControllerModel.ZALBEFEN_1000 || _controllerModel == ControllerModel.ZALBEFEN_2000 || _controllerModel == ControllerModel.RLC_3000)
@@ -440,9 +440,9 @@ namespace CalnoRix
 							}
 
 							// PROJECTOR CONFIG acquired event
-							if (e_OnProjectorConfigReceived != null)
+							if (ProjectorConfigurationGot != null)
 							{
-								e_OnProjectorConfigReceived(this, projectorConfig);
+								ProjectorConfigurationGot(this, projectorConfig);
 							}
 						}
 						else if (packet[4] >= 1 && packet[4] <= 6)
@@ -455,9 +455,9 @@ namespace CalnoRix
 							projectorProtocol[index].sendInterval = (float)(0.5 + (packet[31] * 0.5));
 
 							// IR FUNCTION CONGIG acquired event
-							if (e_OnIRProtocolReceived != null)
+							if (ProjectorProtocolGot != null)
 							{
-								e_OnIRProtocolReceived(this, (ProjectorCommand)(packet[4] - 1), projectorProtocol[index]);
+								ProjectorProtocolGot(this, (ProjectorCommand)(packet[4] - 1), projectorProtocol[index]);
 							}
 						}
 
@@ -482,9 +482,9 @@ namespace CalnoRix
 						screenElevatorConfig.elevatorUpTimeWhenProjectorOff = packet[n++];
 
 						// SCREEN CONFIG acquired event
-						if (e_OnScreenElevatorConfigReceived != null)
+						if (ScreenElevatorConfigurationGot != null)
 						{
-							e_OnScreenElevatorConfigReceived(this, screenElevatorConfig);
+							ScreenElevatorConfigurationGot(this, screenElevatorConfig);
 						}
 
 						// Send request to ask PROJECTOR STATUS
@@ -499,7 +499,7 @@ namespace CalnoRix
 					}
 					else if (packet[3] == (byte)CommandCode.GET_IR_DATA)
 					{
-						if (e_OnIRDataReceived != null)
+						if (IRDataGot != null)
 						{
 							if (packet[4] == 0)
 							{
@@ -531,7 +531,7 @@ namespace CalnoRix
 										Buffer.BlockCopy(receivingIRData.buffer, 0, bb, 0, receivingIRData.numof);
 									}
 									irData[(int)receivingIRData.projectorCommand] = bb;
-									e_OnIRDataReceived(this, receivingIRData.projectorCommand, bb);
+									IRDataGot(this, receivingIRData.projectorCommand, bb);
 								}
 							}
 							else if (packet[4] == 1)
@@ -563,7 +563,7 @@ namespace CalnoRix
 											Buffer.BlockCopy(receivingIRData.buffer, 0, bb, 0, receivingIRData.numof);
 										}
 										irData[(int)receivingIRData.projectorCommand] = bb;
-										e_OnIRDataReceived(this, receivingIRData.projectorCommand, bb);
+										IRDataGot(this, receivingIRData.projectorCommand, bb);
 									}
 								}
 							}
@@ -573,9 +573,9 @@ namespace CalnoRix
 					else if (packet[3] == (int)CommandCode.GET_RMS_VERSION)
 					{
 						// RMS VERSION acquired event
-						if (e_OnRMSVersionInfoReceived != null)
+						if (RMSVersionGot != null)
 						{
-							e_OnRMSVersionInfoReceived(this, packet[4], packet[5], packet[6], packet[7], packet[8], packet[9]);
+							RMSVersionGot(this, packet[4], packet[5], packet[6], packet[7], packet[8], packet[9]);
 						}
 
 						if (packet[4] != 0 || packet[5] != 0 || packet[6] != 0 || packet[7] != 0)
@@ -652,9 +652,9 @@ namespace CalnoRix
 						}
 
 						// RMS IP CONFIG acquired event
-						if (e_OnRMSIPConfigReceived != null)
+						if (RMSIPConfigurationGot != null)
 						{
-							e_OnRMSIPConfigReceived(this, ipConfigRMS);
+							RMSIPConfigurationGot(this, ipConfigRMS);
 						}
 					}
 					else if(packet[3] == (byte)CommandCode.CHECK_RMS_USB_MEMORY)
@@ -713,17 +713,17 @@ namespace CalnoRix
 						}
 
 						// RMS USB UPDATE FILE INFO acquired event
-						if (e_OnRMSUSBUpdateFileInfoReceived != null)
+						if (RMSUSBMemoryStatusGot != null)
 						{
-							e_OnRMSUSBUpdateFileInfoReceived(this, info);
+							RMSUSBMemoryStatusGot(this, info);
 						}
 					}
 					else if (packet[3] == (byte)CommandCode.AUTO_BOOT_RMS)
 					{
 						// Auto Boot Acquired event
-						if (e_OnAutoBootAcquired != null)
+						if (AutoBootAcquired != null)
 						{
-							e_OnAutoBootAcquired(this, packet[4] != 0);
+							AutoBootAcquired(this, packet[4] != 0);
 						}
 					}
 					else if ((byte)packet[3] == (int)CommandCode.GET_STREAMING_OSD_LAYOUT)
@@ -749,9 +749,9 @@ namespace CalnoRix
 						streamingOSDConfig.title.vertPosition = packet[n++];
 
 						// Streaming OSD Layout acquired event
-						if (e_OnStreamingOSDLayoutReceived != null)
+						if (StreamingOSDConfigurationGot != null)
 						{
-							e_OnStreamingOSDLayoutReceived(this, streamingOSDConfig);
+							StreamingOSDConfigurationGot(this, streamingOSDConfig);
 						}
 
 						if (_controllerModel == ControllerModel.ZALBEFEN_2000 || _controllerModel == ControllerModel.BLED_SW86)
@@ -779,9 +779,9 @@ namespace CalnoRix
 						fileTransferConfig.path = System.Text.RegularExpressions.Regex.Replace(fileTransferConfig.path, @"[\n\r]", "");
 
 						// Streaming file transfer config acquired event
-						if (e_OnStreamingFileTransferConfigReceived != null)
+						if (FileTransferConfigurationGot != null)
 						{
-							e_OnStreamingFileTransferConfigReceived(this, fileTransferConfig);
+							FileTransferConfigurationGot(this, fileTransferConfig);
 						}
 
 						GetCurrentLivecastUserAccount();
@@ -790,17 +790,17 @@ namespace CalnoRix
 					}
 					else if ((byte)packet[3] == (int)CommandCode.GET_STREAMING_CAMERA_CONFIG)
 					{
-						cameraConfig.indexProtocol = packet[4];
+						cameraConfig.indexProtocol = packet[5];
 						
-						cameraConfig.baudrate = packet[5];
-						cameraConfig.baudrate |= (packet[6] << 8);
+						cameraConfig.baudrate = packet[6];
+						cameraConfig.baudrate |= (packet[7] << 8);
 						cameraConfig.baudrate *= 100;
 
-						cameraConfig.indexPort = packet[7];
+						cameraConfig.indexPort = packet[8];
 
-						if (e_OnStreamingCameraConfigReceived != null)
+						if (CameraConfigurationGot != null)
 						{
-							e_OnStreamingCameraConfigReceived(this, cameraConfig);
+							CameraConfigurationGot(this, cameraConfig);
 						}
 					}
 					else if ((byte)packet[3] == (int)CommandCode.GET_STREAMING_DISPLAY_CONFIG)
@@ -812,9 +812,9 @@ namespace CalnoRix
 						streamingDisplayConfig.pipPosition = Enum.IsDefined(typeof(PIPPosition), n) ? (PIPPosition)n : PIPPosition.TopLeft;
 						
 						// Streaming Display acquired event
-						if (e_OnStreamingDisplayConfigReceived != null)
+						if (StreamingDisplayConfigurationGot != null)
 						{
-							e_OnStreamingDisplayConfigReceived(this, streamingDisplayConfig);
+							StreamingDisplayConfigurationGot(this, streamingDisplayConfig);
 						}
 					}
 					else if ((byte)packet[3] == (int)CommandCode.GET_RECORDING_FILES_INFORMATION)
@@ -841,9 +841,9 @@ namespace CalnoRix
 						else
 						{
 							// RECORDING FILE INFORMATION acquired event
-							if (e_OnRecordingFilesInfoReceived != null)
+							if (RecordingDiskInformationGot != null)
 							{
-								e_OnRecordingFilesInfoReceived(this, recordingDiskInfo);
+								RecordingDiskInformationGot(this, recordingDiskInfo);
 							}
 						}
 					}
@@ -875,24 +875,40 @@ namespace CalnoRix
 						else
 						{
 							// RECORDING FILE INFORMATION acquired event
-							if (e_OnRecordingFilesInfoReceived != null)
+							if (RecordingDiskInformationGot != null)
 							{
-								e_OnRecordingFilesInfoReceived(this, recordingDiskInfo);
+								RecordingDiskInformationGot(this, recordingDiskInfo);
 							}
 						}
 					}
 					else if ((byte)packet[3] == (int)CommandCode.GET_RECORDING_FILE_START_INFORMATION)
 					{
 						// RECORDING FILE START INFORMATION acquired event
-						if (e_OnRecordingFileStartInfoReceived != null)
+						if (MovingRecordingFileStatusGot != null)
 						{
-							e_OnRecordingFileStartInfoReceived(this, packet[4] != 0, BitConverter.ToInt64(packet, 5));
+							MovingRecordingFileStatusGot(this, packet[4] != 0, BitConverter.ToInt64(packet, 5));
+						}
+					}
+					else if ((byte)packet[3] == (int)CommandCode.MOVING_RECORDING_FILE_RESULT)
+					{
+						// MOVING RECORDING FILE RESULT acquired event
+						if (MovingRecordingFileResultGot != null)
+						{
+							MovingRecordingFileResultGot(this, packet[4], packet[5]);
+						}
+					}
+					else if ((byte)packet[3] == (int)CommandCode.GET_POWER_STATE)
+					{
+						// POWER STATE acquired event (1: power on button, 2: power off button, 3: shutdown request)
+						if (PowerStateChanged != null)
+						{
+							PowerStateChanged(this, packet[4] == 1);
 						}
 					}
 					else if ((byte)packet[3] == (int)CommandCode.GET_STREAMING_PIP_CONFIG)
 					{
 						PIPConfiguration pipConfig = new PIPConfiguration();
-						pipConfig.mainView = new PIPMainView[(int)PIPSize.Max];
+						pipConfig.mainView = new PIPMainView[(int)PIPPosition.Max];
 						pipConfig.sizes = new PIPWidthHeight[(int)PIPSize.Max - 1];
 						pipConfig.margins = new PIPMargin[(int)PIPSize.Max - 1][];
 						pipConfig.margins[0] = new PIPMargin[(int)PIPPosition.Max];
@@ -905,7 +921,7 @@ namespace CalnoRix
 
 						pipConfig.borderThickness = packet[n++];
 
-						for (int i = 0; i < (int)PIPSize.Max; i++)
+						for (int i = 0; i < (int)PIPPosition.Max; i++)
                         {
 							pipConfig.mainView[i].x = packet[n++];
 							pipConfig.mainView[i].x |= (ushort)(packet[n++] << 8);
@@ -942,47 +958,47 @@ namespace CalnoRix
                         }
 
 						// PIP CONFIGURATION acquired event
-						if (e_OnPIPConfigReceived != null)
+						if (PIPConfigurationGot != null)
 						{
-							e_OnPIPConfigReceived(this, pipConfig);
+							PIPConfigurationGot(this, pipConfig);
 						}
 					}
 					else if ((byte)packet[3] == (int)CommandCode.COPY_USB_UPDATE_FILES)
 					{
 						// USB IMAGE COPY check event
-						if (e_OnRMSBoardNotificationReceived != null)
+						if (RMSBoradNotificationGot != null)
 						{
 							byte[] ba = { packet[4] };
-							e_OnRMSBoardNotificationReceived(this, RMSBoardNotification.USB_IMAGE_COPY_RESULT, ba);
+							RMSBoradNotificationGot(this, RMSBoardNotification.USB_IMAGE_COPY_RESULT, ba);
 						}
 					}
 					else if ((byte)packet[3] == (int)CommandCode.COPY_FTP_SERVER_UPDATE_FILES)
                     {
 						// Copy update file from FTP server event
-						if (e_OnRMSBoardNotificationReceived != null)
+						if (RMSBoradNotificationGot != null)
 						{
 							byte[] ba = { packet[4] };
-							e_OnRMSBoardNotificationReceived(this, RMSBoardNotification.FTP_SERVER_IMAGE_COPY_RESULT, ba);
+							RMSBoradNotificationGot(this, RMSBoardNotification.FTP_SERVER_IMAGE_COPY_RESULT, ba);
 						}
 					}
 					else if ((byte)packet[3] == (int)CommandCode.DELETE_RECORDING_FILES)
 					{
 						// Clear all recordins file event
-						if (e_OnRMSBoardNotificationReceived != null)
+						if (RMSBoradNotificationGot != null)
 						{
 							byte[] ba = { packet[4], packet[5] };
-							e_OnRMSBoardNotificationReceived(this, RMSBoardNotification.DELETE_ALL_RECORDING_FILES_RESULT, ba);
+							RMSBoradNotificationGot(this, RMSBoardNotification.DELETE_ALL_RECORDING_FILES_RESULT, ba);
 						}
 					}
 					else if ((byte)packet[3] == (int)CommandCode.CURRENT_WEIGHT_TO_IR_INPUT_VALUE)
                     {
 						// IR Calibration Notififcation event
-						if (e_OnIRCalibrationNotificationReceived != null)
+						if (IRCalibrationNotificationGot != null)
 						{
 							byte result = packet[4];
 							byte retry = (result == (byte)IRCalibrationResult.Done) ? packet[5] : (byte)0;
 
-							e_OnIRCalibrationNotificationReceived(this, result, retry);
+							IRCalibrationNotificationGot(this, result, retry);
 						}
 					}
 					else if ((byte)packet[3] == (int)IWB_InquiryMessage.GET_REQUEST_RESPONSE)

@@ -157,9 +157,9 @@ namespace CalnoRix
         {
             byte[] dataSegs = new byte[] { 0xff };
 
+            this.waitResponse.Reset();
             this.SendIWBInquiry(IWB_InquiryMessage.YOUTUBE_USER_ACCOUNT, dataSegs);
             
-            this.waitResponse.Reset();
             Task t = new Task(new Action(() =>
             {
                 bool canceled = this.waitResponse.WaitOne(1000);
@@ -210,5 +210,7 @@ namespace CalnoRix
         public event ScreenElevatorConfigurationGotEventHandler ScreenElevatorConfigurationGot;
         public event IRDataGotEventHandler IRDataGot;
         public event RMSVersionGotEventHandler RMSVersionGot;
+        public event AutoBootAcquiredEventHandler AutoBootAcquired;
+        public event IRCalibrationNotificationGotEventHandler IRCalibrationNotificationGot;
     }
 }

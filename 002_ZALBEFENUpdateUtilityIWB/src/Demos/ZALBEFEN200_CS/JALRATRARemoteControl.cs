@@ -38,7 +38,7 @@ namespace CalnoRix
         public void ProcessReceivedData(byte[] data)
         {
             bool lockTaken = false;
-            Packet packetReceiving_;
+            Packet packetReceiving_ = packetReceiving;
             try
             {
                 Monitor.Enter(packetReceiving_ = packetReceiving, ref lockTaken);
@@ -97,21 +97,21 @@ namespace CalnoRix
         {
             SendCommand(Command.PROJECTOR_SEL, (byte)index);
         }
-        public void ControlProjector(ProjectorControl control)
+        public void ControlProjector(ProjectorCommand control)
         {
             switch (control)
             {
-                case ProjectorControl.PowerOn:
-                case ProjectorControl.PowerOff:
-                    SendCommand(Command.PROJECTOR_POWER, (byte)(control == ProjectorControl.PowerOn ? 1 : 0));
+                case ProjectorCommand.PowerOn:
+                case ProjectorCommand.PowerOff:
+                    SendCommand(Command.PROJECTOR_POWER, (byte)(control == ProjectorCommand.PowerOn ? 1 : 0));
                     break;
-                case ProjectorControl.SelectSource1:
-                case ProjectorControl.SelectSource2:
-                    SendCommand(Command.PROJECTOR_SOURCE, (byte)(control == ProjectorControl.SelectSource1 ? 0 : 1));
+                case ProjectorCommand.SelectSource1:
+                case ProjectorCommand.SelectSource2:
+                    SendCommand(Command.PROJECTOR_SOURCE, (byte)(control == ProjectorCommand.SelectSource1 ? 0 : 1));
                     break;
-                case ProjectorControl.MuteOn:
-                case ProjectorControl.MuteOff:
-                    SendCommand(Command.PROJECTOR_MUTE, (byte)(control == ProjectorControl.MuteOn ? 1 : 0));
+                case ProjectorCommand.MuteOn:
+                case ProjectorCommand.MuteOff:
+                    SendCommand(Command.PROJECTOR_MUTE, (byte)(control == ProjectorCommand.MuteOn ? 1 : 0));
                     break;
             }
         }
@@ -466,9 +466,9 @@ namespace CalnoRix
             bool ret = WritePacket(buf);
             this.streamingOSDConfig = streamingOSDConfig;
 
-            if (fa != null)
+            if (StreamingOSDConfigurationGot != null)
             {
-                fa(this, streamingOSDConfig);
+                StreamingOSDConfigurationGot(this, streamingOSDConfig);
             }
 
             return ret;

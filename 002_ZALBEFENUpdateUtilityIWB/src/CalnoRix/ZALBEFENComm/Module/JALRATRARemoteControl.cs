@@ -99,7 +99,7 @@ namespace CalnoRix
 					if(iwbWiFiInfo.listAP != null)
 						iwbWiFiInfo.listAP.Clear();
 
-					if(WifiInfoGot != null) WifiInfoGot(this, iwbWiFiInfo);
+					if(IWBWiFiInformationGot != null) IWBWiFiInformationGot(this, iwbWiFiInfo);
 				}
 				break;
 			case IWB_RequestMessage.CONNECT_WIFI_AP:
@@ -183,7 +183,7 @@ namespace CalnoRix
 						SendIWBInquiry(IWB_InquiryMessage.WIFI_AP, playload);
 					}
 					else {
-						if(WifiInfoGot != null) WifiInfoGot(this, iwbWiFiInfo);
+						if(IWBWiFiInformationGot != null) IWBWiFiInformationGot(this, iwbWiFiInfo);
 					}
 				}
 				break;
@@ -217,7 +217,7 @@ namespace CalnoRix
 						SendIWBInquiry(IWB_InquiryMessage.WIFI_AP, playload);
 					}
 					else {
-						if(WifiInfoGot != null) WifiInfoGot(this, iwbWiFiInfo);
+						if(IWBWiFiInformationGot != null) IWBWiFiInformationGot(this, iwbWiFiInfo);
 					}
 				}
 				break;
@@ -230,7 +230,7 @@ namespace CalnoRix
 					iwbConfig.writingDisplayTemplateID  = packet[index++];
 					iwbConfig.studentDisplayTemplateID  = packet[index++];
 
-					if(ConfigGot != null) ConfigGot(this, iwbConfig);
+					if(IWBConfigurationGot != null) IWBConfigurationGot(this, iwbConfig);
 
 					if (isIWBBoardPresent) {
 						SendIWBInquiry(IWB_InquiryMessage.WIFI_AP_LIST, null);
@@ -246,7 +246,7 @@ namespace CalnoRix
 					iwbAppInfoVersionNumber[2] = packet[index++];
 				}
 
-				if(AppInfoGot != null) AppInfoGot(this, iwbAppInfoVersionNumber);
+				if(IWBInstalledApplicationInfoGot != null) IWBInstalledApplicationInfoGot(this, iwbAppInfoVersionNumber);
 				if(isIWBServiceReady) {
 					if (iwbAppInfoVersionNumber[0] != 0 || iwbAppInfoVersionNumber[1] != 0 || iwbAppInfoVersionNumber[2] != 0) {
 						SendIWBInquiry(IWB_InquiryMessage.DISPLAY_CONFIGURATION, null);
@@ -301,7 +301,7 @@ namespace CalnoRix
 					break;
 				}
 
-				if(UpdateFileInfoGot != null) UpdateFileInfoGot(this, message, filepath, versionNumber);
+				if(IWBUpdateFileInfoGot != null) IWBUpdateFileInfoGot(this, message, filepath, versionNumber);
 				break;
 			case IWB_InquiryMessage.STREAMING_STATUS:
 				var status = new StreamingStatus();
@@ -327,7 +327,7 @@ namespace CalnoRix
 						streamingConfig.countDownSeconds = 0;
 					}
 
-					if(StreamingConfigGot != null) StreamingConfigGot(this, streamingConfig);
+					if(StreamingConfigurationGot != null) StreamingConfigurationGot(this, streamingConfig);
 				}
 				break;
 			case IWB_InquiryMessage.RECORDING_CONFIGURATION:
@@ -341,7 +341,7 @@ namespace CalnoRix
 					recordingConfig.audioQuality = (AudioQuality)packet[index++];
 
 
-					if(RecordingConfigGot != null) RecordingConfigGot(this, recordingConfig);
+					if(RecordingConfigurationGot != null) RecordingConfigurationGot(this, recordingConfig);
 
 					SendCommand(Command.GET_FILE_TRANSFER_CONFIGURATION, 0);
 				}
@@ -356,7 +356,7 @@ namespace CalnoRix
 
 					accountInfo.HasAccountLinked = (packet[index++] == 0)? false: true;
 					accountInfo.AccountEmail = System.Text.Encoding.Default.GetString(packet, index + 1, packet[index]);
-					if(LiveUserAccountInfoGot != null) LiveUserAccountInfoGot(this, accountInfo);
+					if(OnLivecastUserInfoReceived != null) OnLivecastUserInfoReceived(this, accountInfo);
 				}
 				break;
 			case IWB_InquiryMessage.YOUTUBE_AUTH_SITE_INFO:
@@ -394,7 +394,7 @@ namespace CalnoRix
 							return;
 						}
 
-						if(LiveAuthUrlInfoGot != null) LiveAuthUrlInfoGot(this, authSiteInfo);
+						if(OnLivecastAuthSiteInfoReceived != null) OnLivecastAuthSiteInfoReceived(this, authSiteInfo);
 					}
 				}
 				break;
@@ -403,6 +403,7 @@ namespace CalnoRix
 					var platformSettings = new LivecastPlatformSettings();
 					int index = 7;
 					LivecastPlatform platform = (LivecastPlatform)packet[index++];
+					platformSettings.Platform = platform;
 					platformSettings.IsCurrentPlatform = (packet[index++] == 0)? false: true;
 
 					if(platform == LivecastPlatform.YouTube) {
@@ -427,7 +428,7 @@ namespace CalnoRix
 						index += 1 + packet[index];
 					}
 
-					if(LivePlatformSettingsGot != null) LivePlatformSettingsGot(this, platformSettings);
+					if(OnLivecastPlatformSettingsReceived != null) OnLivecastPlatformSettingsReceived(this, platformSettings);
 
 					SendCommand(Command.GET_STREAMING_OSD_CONFIGURATION, 0);
 				}
@@ -457,17 +458,17 @@ namespace CalnoRix
 			case IWB_InquiryMessage.RECORDING_PROFILE_CONFIGURATION:
 				if(responseCode == IWB_ResponseCode.Success) {
 					int index = 7;
-					recordingProfileConfig.highQualityProfile.frameRate				= (packet[index++] == 0)? FrameRate.F30FPS: FrameRate.F60FPS;
+					recordingProfileConfig.highQualityProfile.frameRate				= (packet[index++] == 0)? FrameRate.F60FPS: FrameRate.F30FPS;
 					recordingProfileConfig.highQualityProfile.bitrateKbps				 = (ushort)(packet[index++] << 8);
 					recordingProfileConfig.highQualityProfile.bitrateKbps				|= packet[index++];
-					recordingProfileConfig.mediumQualityProfile.frameRate			= (packet[index++] == 0)? FrameRate.F30FPS: FrameRate.F60FPS;
+					recordingProfileConfig.mediumQualityProfile.frameRate			= (packet[index++] == 0)? FrameRate.F60FPS: FrameRate.F30FPS;
 					recordingProfileConfig.mediumQualityProfile.bitrateKbps			= (ushort)(packet[index++] << 8);
 					recordingProfileConfig.mediumQualityProfile.bitrateKbps			|= packet[index++];
-					recordingProfileConfig.lowQualityProfile.frameRate					= (packet[index++] == 0)? FrameRate.F30FPS: FrameRate.F60FPS;
+					recordingProfileConfig.lowQualityProfile.frameRate					= (packet[index++] == 0)? FrameRate.F60FPS: FrameRate.F30FPS;
 					recordingProfileConfig.lowQualityProfile.bitrateKbps				= (ushort)(packet[index++] << 8);
 					recordingProfileConfig.lowQualityProfile.bitrateKbps				|= packet[index++];
 
-					if(RecordingProfileConfigGot != null) RecordingProfileConfigGot(this, recordingProfileConfig);
+					if(RecordingProfileConfigurationGot != null) RecordingProfileConfigurationGot(this, recordingProfileConfig);
 				}
 				break;
 			}
@@ -506,7 +507,7 @@ namespace CalnoRix
 					SendIWBInquiry(IWB_InquiryMessage.WIFI_AP, playload);
 				}
 				else {
-					if(WifiInfoGot != null) WifiInfoGot(this, iwbWiFiInfo);
+					if(IWBWiFiInformationGot != null) IWBWiFiInformationGot(this, iwbWiFiInfo);
 				}
 				break;
 			case IWB_NotificationMessage.WIFI_AP_CONNECTION_RESULT:
@@ -528,8 +529,8 @@ namespace CalnoRix
 						iwbWiFiInfo.listAP[indexConnectedwifi] = indexConnectedWiFiInfo;
 						iwbWiFiInfo.indexSelectedAP = indexConnectedwifi;
 
-						if(WifiInfoGot != null)
-							WifiInfoGot(this, iwbWiFiInfo);
+						if(IWBWiFiInformationGot != null)
+							IWBWiFiInformationGot(this, iwbWiFiInfo);
 					}
 
 					MainWindow.ShowMessageBox(Texts.Information, "연결되었습니다.", MessageBoxImage.None, MessageBoxButton.OK);
@@ -586,8 +587,8 @@ namespace CalnoRix
 					resultMessage = "알 수 없는 에러 발생";
 				}
 
-				if(AppUpdateResult != null)
-					AppUpdateResult(this, resultCode == IWB_ResponseCode.Success, resultMessage);
+				if(IWBUpdateResultGot != null)
+					IWBUpdateResultGot(this, resultCode == IWB_ResponseCode.Success, resultMessage);
 				break;
 			case IWB_NotificationMessage.STREAMING_STATUS_CHANGED:
 				if(StreamingStatusChanged != null)
@@ -625,7 +626,7 @@ namespace CalnoRix
 				}
 
 
-				if(StreamingConfigGot != null) StreamingConfigGot(this, streamingConfig);
+				if(StreamingConfigurationGot != null) StreamingConfigurationGot(this, streamingConfig);
 				break;
 			case IWB_NotificationMessage.RECORDING_CONFIGURATION_CHANGED:
 				mask = packet[7];
@@ -639,7 +640,7 @@ namespace CalnoRix
 				}
 
 
-				if(RecordingConfigGot != null) RecordingConfigGot(this, recordingConfig);
+				if(RecordingConfigurationGot != null) RecordingConfigurationGot(this, recordingConfig);
 				break;
 			case IWB_NotificationMessage.DISPLAY_CONFIGURATION_CHANGED:
 				mask = packet[7];
@@ -657,7 +658,7 @@ namespace CalnoRix
 				}
 
 
-				if(ConfigGot != null) ConfigGot(this, iwbConfig);
+				if(IWBConfigurationGot != null) IWBConfigurationGot(this, iwbConfig);
 				break;
 			}
 		}		

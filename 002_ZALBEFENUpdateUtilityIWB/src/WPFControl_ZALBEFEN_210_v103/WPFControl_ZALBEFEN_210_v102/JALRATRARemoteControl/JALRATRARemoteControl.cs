@@ -175,19 +175,19 @@ namespace CalnoRix
                 SendCommand(Command.MIC2_VOLUME, zalbefenStatus.volumeMic2);
                 SendCommand(Command.MIC2_MUTE, (byte)(zalbefenStatus.muteMic2 ? 1 : 0));
                 SendCommand(Command.HDMI_LINE_VOLUME, zalbefenStatus.volumeHDMILine);
-                SendCommand(Command.MIC2_MUTE, (byte)(zalbefenStatus.muteHDMILine ? 1 : 0));
+                SendCommand(Command.HDMI_LINE_MUTE, (byte)(zalbefenStatus.muteHDMILine ? 1 : 0));
                 SelectProjector(zalbefenStatus.indexSelectedProjector);
                 SelectAVPlayer(zalbefenStatus.indexSelectedAVPlayer);
-                if (statusChanged != null)
+                if (StatusChanged != null)
                 {
-                    statusChanged(this, zalbefenStatus);
+                    StatusChanged(this, zalbefenStatus);
                 }
 
                 Thread.Sleep(200);
                 SetGeneralConfiguration(generalConfig);
-                if (generalConfigGot != null)
+                if (GeneralConfigurationGot != null)
                 {
-                    generalConfigGot(this, generalConfig);
+                    GeneralConfigurationGot(this, generalConfig);
                 }
 
                 Thread.Sleep(200);
@@ -203,24 +203,25 @@ namespace CalnoRix
                     SendCommandEx(Command.AUDIO_DEFAULT_VOLUME, srcIndex, defaultVolumeWithFlag);
                     SendCommandEx(Command.AUDIO_MUTE, srcIndex, (byte)(audioStatus[index].mute ? 1 : 0));
                 }
-                if (audioStatusChanged != null)
+                if (AudioStatusChanged != null)
                 {
-                    audioStatusChanged(this, audioStatus);
+                    AudioStatusChanged(this, audioStatus);
                 }
 
                 Thread.Sleep(200);
                 SetProjectorConfiguration(projectorConfig);
-                if (projectorConfigGot != null)
+                if (ProjectorConfigurationGot != null)
                 {
-                    projectorConfigGot(this, projectorConfig);
+                    ProjectorConfigurationGot(this, projectorConfig);
                 }
 
                 Thread.Sleep(200);
                 for (int index = 0; index < Enum.GetNames(typeof(ProjectorCommand)).Length; index++)
                 {
-                    if (projectorProtocolGot != null)
+                    SetProjectorProtocol((ProjectorCommand)index, projectorProtocol[index]);
+                    if (ProjectorProtocolGot != null)
                     {
-                        projectorProtocolGot(this, (ProjectorCommand)index, projectorProtocol[index]);
+                        ProjectorProtocolGot(this, (ProjectorCommand)index, projectorProtocol[index]);
                     }
                 }
 
@@ -228,17 +229,17 @@ namespace CalnoRix
                 for (int index = 0; index < Enum.GetNames(typeof(ProjectorCommand)).Length; index++)
                 {
                     SetIRData((ProjectorCommand)index, irData[index]);
-                    if (irDataGot != null)
+                    if (IRDataGot != null)
                     {
-                        irDataGot(this, (ProjectorCommand)index, irData[index]);
+                        IRDataGot(this, (ProjectorCommand)index, irData[index]);
                     }
                 }
 
                 Thread.Sleep(200);
                 SetScreenElevatorConfiguration(screenElevatorConfig);
-                if (screenElevatorConfigGot != null)
+                if (ScreenElevatorConfigurationGot != null)
                 {
-                    screenElevatorConfigGot(this, screenElevatorConfig);
+                    ScreenElevatorConfigurationGot(this, screenElevatorConfig);
                 }
                 Thread.Sleep(200);
                 reader.Close();
@@ -333,9 +334,9 @@ namespace CalnoRix
                         isUpdating = false;
                     }
                 }
-                if (connectionStatusChanged != null)
+                if (ConnectionStatusChanged != null)
                 {
-                    connectionStatusChanged(this, this.ConnectionStatus);
+                    ConnectionStatusChanged(this, this.ConnectionStatus);
                 }
             }
 

@@ -42,10 +42,12 @@ namespace CalnoRix
             GET_STREAMING_OSD_LAYOUT = (byte)Command.GET_STREAMING_OSD_CONFIGURATION,
             GET_STREAMING_FTP_CONFIG = (byte)Command.GET_FILE_TRANSFER_CONFIGURATION,
             GET_STREAMING_DISPLAY_CONFIG = (byte)Command.GET_STREAMING_DISPLAY_CONFIGURATION,
+            GET_POWER_STATE = (byte)Command.GET_POWER_STATE,
             DELETE_RECORDING_FILES = (byte)NotificationItem.RSBNOT_DELETE_ALL_RECORDING_FILES_RESULT,
             COPY_USB_UPDATE_FILES = (byte)NotificationItem.RSBNOT_USB_IMAGE_COPY_RESULT,
             COPY_FTP_SERVER_UPDATE_FILES = (byte)NotificationItem.RSBNOT_FTP_SERVER_IMAGE_COPY_RESULT,
             AUTO_BOOT_RMS = (byte)NotificationItem.RSBNOT_DM8148_BOOTING_END,
+            MOVING_RECORDING_FILE_RESULT = (byte)NotificationItem.RSBNOT_MOVING_RECORDING_FILE_RESULT,
             CURRENT_WEIGHT_TO_IR_INPUT_VALUE = 0x8A,
         }
 
@@ -199,6 +201,7 @@ namespace CalnoRix
         private enum IWB_RequestMessage : int
         {
             START_WIFI_SCAN = 0,
+            SCAN_WIFI_AP = START_WIFI_SCAN,
             CONNECT_WIFI_AP = 1,
             SERVER_CONFIGURATION = 2,
             DISPLAY_CONFIGURATION = 3,
@@ -303,6 +306,8 @@ namespace CalnoRix
         public delegate void RecordingConfigurationGotEventHandler(JALRATRARemoteControl sender, RecordingConfiguration recordingOSDConfig);
         public delegate void RecordingProfileConfigurationGetEventHandler(JALRATRARemoteControl sender, RecordingProfileConfiguration recordingProfileConfig);
         public delegate void PIPConfigurationGetEventHandler(JALRATRARemoteControl sender, PIPConfiguration pipConfig);
+        public delegate void AutoBootAcquiredEventHandler(JALRATRARemoteControl sender, bool autoBoot);
+        public delegate void IRCalibrationNotificationGotEventHandler(JALRATRARemoteControl sender, byte result, byte retry);
 
         public delegate void ConnectionStatusChangedEventHandler(JALRATRARemoteControl sender, ConnectionStatus connectionStatus);
         public delegate void IWBInformationGotEventHandler(JALRATRARemoteControl sender, IWBInformation iwbInfo);

@@ -377,6 +377,7 @@ namespace CalnoRix
 
         private void WbDevice_OnLivecastPlatformSettingsReceived(object sender, LivecastPlatformSettings settings)
         {
+            if (settings.Platform != LivecastPlatform.YouTube) return;
             ConfigMode = (settings.YouTubeSettings.IsAccountLinkEnabled) ?
                 LivecastConfigMode.Auto : LivecastConfigMode.Manual;
             LastConfigMode = ConfigMode;

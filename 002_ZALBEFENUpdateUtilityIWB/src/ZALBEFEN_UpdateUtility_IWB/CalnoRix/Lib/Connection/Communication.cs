@@ -5,6 +5,9 @@ namespace CalnoRix
         Disconnected = 0,
         Connecting,
         Connected,
+
+        NotConnected = Disconnected,
+        Closed = Disconnected,
     }
 
     public enum ConnectionType 

@@ -1,5 +1,9 @@
 namespace CalnoRix
 {
+    public interface ICommDevice
+    {
+    }
+
     public delegate void ConnectedEventHandler(ICommDevice sender);
 
     public delegate void DataReceivedEventHandler(ICommDevice sender, byte[] data);

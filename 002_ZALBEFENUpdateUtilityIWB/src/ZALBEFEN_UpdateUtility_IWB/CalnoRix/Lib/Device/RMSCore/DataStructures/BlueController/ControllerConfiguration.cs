@@ -40,12 +40,15 @@ namespace CalnoRix
     {
         RS232 = 0,
         IR,
+
+        Serial = RS232,
     }
 
     public enum ProjectorDataBits
     {
         Eight = 0,
         Nine,
+        Unknown,
     }
 
     public enum ProjectorParityBit
@@ -53,12 +56,14 @@ namespace CalnoRix
         None = 0,
         Even,
         Odd,
+        Unknown,
     }
 
     public enum ProjectorStopBits
     {
         One = 0,
         Two,
+        Unknown,
     }
 
     public enum ProjectorSourceSelectForInputMode
@@ -66,6 +71,7 @@ namespace CalnoRix
         NotApplied = 0,
         Source1,
         Source2,
+        Unknown,
     }
     #endregion
 

@@ -190,7 +190,10 @@ namespace CalnoRix
     public enum FrameRate
     {
         FR_60fps = 0,
-        FR_30fps
+        FR_30fps,
+
+        F60FPS = FR_60fps,
+        F30FPS = FR_30fps
     }
 
     public struct FileTransferConfiguration

@@ -4,14 +4,18 @@ namespace CalnoRix
     {
         Small = 0,
         Medium,
-        Large
+        Large,
+
+        Size1 = Small,
+        Max = 4 // PIPConfiguration holds Max - 1 sizes
     }
     public enum PIPPosition
     {
         BottomRight = 0,
         BottomLeft = 1,
         TopLeft = 2,
-        TopRight = 3
+        TopRight = 3,
+        Max
     }
 
     public struct StreamingDisplayConfiguration

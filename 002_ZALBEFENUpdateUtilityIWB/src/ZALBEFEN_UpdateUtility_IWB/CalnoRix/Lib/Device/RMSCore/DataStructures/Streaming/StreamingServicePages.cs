@@ -27,6 +27,38 @@ namespace CalnoRix
         public int countDownSeconds;
     }
 
+    public class LivecastPlatformSettings
+    {
+        public LivecastPlatform Platform { get; set; }
+
+        public bool IsCurrentPlatform { get; set; }
+
+        public LivecastYouTubeSettings YouTubeSettings { get; set; }
+
+        public LivecastFacebookSettings FacebookSettings { get; set; }
+
+        public LivecastCustomSettings CustomSettings { get; set; }
+    }
+
+    public class LivecastYouTubeSettings : ILivecastAccountLink
+    {
+        public bool IsAccountLinkEnabled { get; set; }
+
+        public string StreamKey { get; set; }
+    }
+
+    public class LivecastFacebookSettings
+    {
+        public string StreamKey { get; set; }
+    }
+
+    public class LivecastCustomSettings
+    {
+        public string ServerUrl { get; set; }
+
+        public string StreamKey { get; set; }
+    }
+
     public enum LiveAccountReqType : byte
     {
         Link = 0,
