@@ -35,6 +35,7 @@ namespace CalnoRix
         ConnectionType connectionType = ConnectionType.Serial;
         int baudrate;
         bool isDataReceived;
+        bool isConnectionEstablished;
 
         public Communications(IProtocolProcessor processor)
         {
@@ -158,12 +159,14 @@ namespace CalnoRix
 
         /// <summary>
         /// 장비가 응답했을 때 프로토콜이 호출합니다: Connecting → Connected
+        /// (ConnectionStatusChanged는 받은 데이터의 처리(모델 확인)가 끝난 뒤에 발생합니다)
         /// </summary>
         public void EstablishConnection()
         {
             if (connectionStatus == ConnectionStatus.Connecting)
             {
-                SetConnectionStatus(ConnectionStatus.Connected, true);
+                connectionStatus = ConnectionStatus.Connected;
+                isConnectionEstablished = true;
                 waitConnection.Set();
             }
         }
@@ -225,6 +228,7 @@ namespace CalnoRix
         void StartDiscovery(int[] rates, bool showNoResponseBox)
         {
             waitConnection.Reset();
+            isConnectionEstablished = false;
             processor.ClearPendingData();
             SetConnectionStatus(ConnectionStatus.Connecting, true);
 
@@ -312,8 +316,7 @@ namespace CalnoRix
                 if (count < data.Length)
                     Array.Resize(ref data, count);
 
-                isDataReceived = true;
-                processor.ProcessReceivedData(data);
+                HandOn(data);
             }
             catch (Exception)
             {
@@ -343,10 +346,9 @@ namespace CalnoRix
                 byte[] data = new byte[count];
                 Array.Copy(buffer, data, count);
 
-                isDataReceived = true;
                 try
                 {
-                    processor.ProcessReceivedData(data);
+                    HandOn(data);
                 }
                 catch (Exception)
                 {
@@ -364,32 +366,59 @@ namespace CalnoRix
                 Disconnect(false);
             }
         }
+
+        void HandOn(byte[] data)
+        {
+            isDataReceived = true;
+            try
+            {
+                processor.ProcessReceivedData(data);
+            }
+            finally
+            {
+                if (isConnectionEstablished)
+                {
+                    isConnectionEstablished = false;
+                    if (connectionStatus == ConnectionStatus.Connected && ConnectionStatusChanged != null)
+                    {
+                        ConnectionStatusChanged(this, ConnectionStatus.Connected);
+                    }
+                }
+            }
+        }
         #endregion
 
         void CloseLink()
         {
+            SerialPort port;
+            TcpClient client;
+
             lock (syncLock)
             {
-                if (serialPort != null)
-                {
-                    serialPort.DataReceived -= serialPort_DataReceived;
-                    try
-                    {
-                        serialPort.Close();
-                    }
-                    catch (Exception)
-                    {
-                    }
-                    serialPort.Dispose();
-                    serialPort = null;
-                }
+                port = serialPort;
+                client = tcpClient;
+                serialPort = null;
+                tcpClient = null;
+                networkStream = null;
+            }
 
-                if (tcpClient != null)
+            // 수신 중인 스레드가 syncLock을 기다릴 수 있으므로 lock 밖에서 닫습니다.
+            if (port != null)
+            {
+                port.DataReceived -= serialPort_DataReceived;
+                try
                 {
-                    networkStream = null;
-                    tcpClient.Close();
-                    tcpClient = null;
+                    port.Close();
                 }
+                catch (Exception)
+                {
+                }
+                port.Dispose();
+            }
+
+            if (client != null)
+            {
+                client.Close();
             }
         }
 
