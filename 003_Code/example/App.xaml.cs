@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace VelriMex.WPFControls.Example
+{
+    public partial class App : Application
+    {
+    }
+}
