@@ -36,6 +36,7 @@ namespace CalnoRix
         int baudrate;
         bool isDataReceived;
         bool isConnectionEstablished;
+        int discovery;      // the discovery running now; an older one stops
 
         public Communications(IProtocolProcessor processor)
         {
@@ -81,9 +82,10 @@ namespace CalnoRix
 
             int[] rates = (baudrate == 0) ? baudrates : new int[] { baudrate };
 
-            var port = new SerialPort(portName, rates[0], Parity.None, 8, StopBits.One);
+            SerialPort port = null;
             try
             {
+                port = new SerialPort(portName, rates[0], Parity.None, 8, StopBits.One);
                 port.Handshake = Handshake.None;
                 port.DataReceived += serialPort_DataReceived;
                 port.Open();
@@ -101,7 +103,8 @@ namespace CalnoRix
             }
             catch (Exception)
             {
-                port.Dispose();
+                if (port != null)
+                    port.Dispose();
                 MainWindow.ShowMessageBox(Texts.Error, Texts.PortCantUse, MessageBoxImage.Error, MessageBoxButton.OK);
                 return false;
             }
@@ -232,18 +235,19 @@ namespace CalnoRix
             processor.ClearPendingData();
             SetConnectionStatus(ConnectionStatus.Connecting, true);
 
-            var thread = new Thread(() => Discover(rates, showNoResponseBox));
+            int id = ++discovery;
+            var thread = new Thread(() => Discover(id, rates, showNoResponseBox));
             thread.IsBackground = true;
             thread.Start();
         }
 
-        void Discover(int[] rates, bool showNoResponseBox)
+        void Discover(int id, int[] rates, bool showNoResponseBox)
         {
             bool answered = false;
 
             if (rates == null)
             {
-                answered = WaitForAnswer(DiscoveryTimeout);
+                answered = WaitForAnswer(id, DiscoveryTimeout);
             }
             else
             {
@@ -252,24 +256,31 @@ namespace CalnoRix
                 {
                     lock (syncLock)
                     {
-                        if (serialPort == null)
+                        if (serialPort == null || id != discovery)
                             return;
-                        if (serialPort.BaudRate != rate)
+                        try
                         {
-                            serialPort.BaudRate = rate;
-                            serialPort.DiscardInBuffer();
+                            if (serialPort.BaudRate != rate)
+                            {
+                                serialPort.BaudRate = rate;
+                                serialPort.DiscardInBuffer();
+                            }
+                        }
+                        catch (Exception)
+                        {
+                            continue;   // a rate the port does not take
                         }
                     }
                     baudrate = rate;
                     processor.ClearPendingData();
 
-                    answered = WaitForAnswer(timeout);
-                    if (answered || connectionStatus != ConnectionStatus.Connecting)
+                    answered = WaitForAnswer(id, timeout);
+                    if (answered || !IsDiscovering(id))
                         break;
                 }
             }
 
-            if (!answered && connectionStatus == ConnectionStatus.Connecting)
+            if (!answered && IsDiscovering(id))
             {
                 Disconnect(false);
                 if (showNoResponseBox)
@@ -279,12 +290,12 @@ namespace CalnoRix
             }
         }
 
-        bool WaitForAnswer(int timeout)
+        bool WaitForAnswer(int id, int timeout)
         {
             isDataReceived = false;
             for (int elapsed = 0; elapsed < timeout; elapsed += DiscoveryInterval)
             {
-                if (connectionStatus != ConnectionStatus.Connecting)
+                if (!IsDiscovering(id))
                     break;
 
                 // 응답이 오는 중이면 다시 보내지 않습니다 (STATUS → GET_VERSION → VERSION)
@@ -297,7 +308,12 @@ namespace CalnoRix
                 if (waitConnection.WaitOne(DiscoveryInterval))
                     break;
             }
-            return connectionStatus == ConnectionStatus.Connected;
+            return id == discovery && connectionStatus == ConnectionStatus.Connected;
+        }
+
+        bool IsDiscovering(int id)
+        {
+            return id == discovery && connectionStatus == ConnectionStatus.Connecting;
         }
         #endregion
 
