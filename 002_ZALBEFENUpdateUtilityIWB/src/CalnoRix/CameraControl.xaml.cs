@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Linq;
+using ZendaNo.IWBAdmin;
 
 namespace CalnoRix
 {
@@ -21,7 +22,7 @@ namespace CalnoRix
         private int _selectedPresetIndex;
         private bool _isPresetEditPopupOpened;
 
-        private ObservableCollection<CameraPresetInfo> _presetCBItems = new ObservableCollection<CameraPresetInfo>();
+        private ObservableCollection<ZendaNo.IWBAdmin.CameraPresetInfo> _presetCBItems = new ObservableCollection<ZendaNo.IWBAdmin.CameraPresetInfo>();
 
         public CameraControl()
         {
@@ -37,16 +38,17 @@ namespace CalnoRix
         {
             get
             {
-                return new CameraInfo()
+                var cameraInfo = new CameraInfo()
                 {
                     Speed = (int)_speed,
-                    Presets = PresetCBItems.ToList(),
                 };
+                cameraInfo.Presets.AddRange(PresetCBItems.ToList());
+                return cameraInfo;
             }
             set
             {
                 var cameraInfo = value;
-                _presetCBItems = new ObservableCollection<CameraPresetInfo>(cameraInfo.Presets);
+                PresetCBItems = new ObservableCollection<ZendaNo.IWBAdmin.CameraPresetInfo>(cameraInfo.Presets);
                 if (cameraInfo.Presets.Count > 0)
                 {
                     this.SelectedPresetIndex = 0;
@@ -81,7 +83,7 @@ namespace CalnoRix
                 NotifyPropertyChanged("Speed");
             }
         }
-        public ObservableCollection<CameraPresetInfo> PresetCBItems
+        public ObservableCollection<ZendaNo.IWBAdmin.CameraPresetInfo> PresetCBItems
         {
             get { return _presetCBItems; }
             set
@@ -136,7 +138,7 @@ namespace CalnoRix
         {
             if (SelectedPresetIndex >= 0 && SelectedPresetIndex < _presetCBItems.Count)
             {
-                SendCameraControl(CameraControlCommand.PRESET_RECALL, (byte)_presetCBItems[SelectedPresetIndex].ID);
+                SendCameraControl(CameraControlCommand.PRESET_RECALL, (byte)_presetCBItems[SelectedPresetIndex].Id);
             }
         }
 
@@ -144,7 +146,7 @@ namespace CalnoRix
         {
             if (SelectedPresetIndex >= 0 && SelectedPresetIndex < _presetCBItems.Count)
             {
-                SendCameraControl(CameraControlCommand.PRESET_SET, (byte)_presetCBItems[SelectedPresetIndex].ID);
+                SendCameraControl(CameraControlCommand.PRESET_SET, (byte)_presetCBItems[SelectedPresetIndex].Id);
             }
         }
 
@@ -209,7 +211,7 @@ namespace CalnoRix
                     {
                         SelectedPresetIndex = i;
                         found = true;
-                        SendCameraControl(CameraControlCommand.PRESET_SET, (byte)_presetCBItems[i].ID);
+                        SendCameraControl(CameraControlCommand.PRESET_SET, (byte)_presetCBItems[i].Id);
                         break;
                     }
                 }
@@ -220,21 +222,21 @@ namespace CalnoRix
                         bool[] exist = new bool[16];
                         foreach (var item in _presetCBItems)
                         {
-                            exist[item.ID] = true;
+                            exist[item.Id] = true;
                         }
                         for (int i = 0; i < 16; i++)
                         {
                             if (!exist[i])
                             {
-                                CameraPresetInfo newItem = new CameraPresetInfo()
+                                var newItem = new ZendaNo.IWBAdmin.CameraPresetInfo()
                                 {
                                     Name = text,
-                                    ID = i,
+                                    Id = i,
                                 };
                                 _presetCBItems.Add(newItem);
                                 var newItemIndex = _presetCBItems.IndexOf(newItem);
                                 SelectedPresetIndex = newItemIndex;
-                                SendCameraControl(CameraControlCommand.PRESET_SET, (byte)newItem.ID);
+                                SendCameraControl(CameraControlCommand.PRESET_SET, (byte)newItem.Id);
                                 break;
                             }
                         }

@@ -10,7 +10,7 @@ namespace CalnoRix
     public partial class CountingProgressWindow : Window, INotifyPropertyChanged, IDisposable
     {
         public static readonly DependencyProperty CanCloseProperty =
-            DependencyProperty.Register(nameof(CanClose), typeof(bool), typeof(ProgressWindow), new UIPropertyMetadata(false, new PropertyChangedCallback(OnCanCloseChanged)));
+            DependencyProperty.Register(nameof(CanClose), typeof(bool), typeof(CountingProgressWindow), new UIPropertyMetadata(false, new PropertyChangedCallback(OnCanCloseChanged)));
 
         static void OnCanCloseChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -197,7 +197,7 @@ namespace CalnoRix
 
         #region Helper methods
 
-        public void Start(Action<object> action, Func<object, bool> cancellationCallback)
+        public void Start(Action<object> action, Func<object, bool> cancellationCallback = null)
         {
             if (worker != null) return;
 

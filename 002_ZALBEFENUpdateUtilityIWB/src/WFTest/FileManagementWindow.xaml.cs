@@ -307,6 +307,7 @@ namespace CalnoRix
 
         private void DeleteRecordingFilesButton_Click(object sender, RoutedEventArgs e)
         {
+            remoteControl.EraseRecordingFiles();
         }
 
         void recordingFiles_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -383,7 +384,7 @@ namespace CalnoRix
 
                             JALRATRARemoteControl.MovingRecordingFileStatusGotEventHandler gotStatus = (remote, copying, sizeCopied) =>
                             {
-                                percent = (int)((sizeCopied * 100) / item.Size);
+                                percent = item.Size > 0 ? (int)((sizeCopied * 100) / item.Size) : 100;
                                 progressWindow.SetProgressSub(percent);
                                 countWait = 0;
                             };

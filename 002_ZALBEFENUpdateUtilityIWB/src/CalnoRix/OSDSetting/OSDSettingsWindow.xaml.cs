@@ -521,7 +521,7 @@ namespace CalnoRix
                     {
                         if (!fileTransferConfig.path.StartsWith("/"))
                             address += "/";
-                        fileTransferConfig.path.TrimEnd('/');
+                        fileTransferConfig.path = fileTransferConfig.path.TrimEnd('/');
                         address += fileTransferConfig.path;
                     }
                     FTPClient ftp = new FTPClient(address, "user", "<ftp-password>");
