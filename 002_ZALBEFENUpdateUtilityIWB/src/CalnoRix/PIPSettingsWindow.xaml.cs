@@ -36,7 +36,7 @@ namespace CalnoRix
 		private List<int> _borderThicknessCBItems = new List<int> { 1, 2, 3, 4 };
 		private int _selectedBorderThickness = 2;
 
-		private int _pipWidth, _pipHeight;
+		private int _pipWidth = 240, _pipHeight = 160;	// within the NUD ranges, so binding them sends nothing
 
 		public PIPSettingsWindow()
 		{
