@@ -102,6 +102,8 @@ namespace CalnoRix
                     _networkAdapters.Add(networkAdapterInfo);
                 }
             }
+            // 이미 바인딩된 목록이므로 새 목록으로 알려야 화면에 나타남
+            NetworkAdapters = new List<NetworkAdapterInfo>(_networkAdapters);
         }
 
         public void SetForControllerModel()
