@@ -511,7 +511,7 @@ namespace CalnoRix
             {
 
 
-                if ((bool)e.Result)
+                if (!e.Cancelled && (bool)e.Result)
                 {
                     if (forRMSMicom)
                     {
@@ -536,7 +536,7 @@ namespace CalnoRix
                     IsNotUpdating = true;
                 }
                 remoteControl.Baudrate = baudrateConnected;
-                if ((bool)e.Result)
+                if (!e.Cancelled && (bool)e.Result)
                 {
                     MainWindow.ShowMessageBox(Texts.Information, Texts.UpdateAfterWarning + Environment.NewLine + Texts.PleaseReconnectAfterRebootProperly, MessageBoxImage.Asterisk, MessageBoxButton.OK);
                 }
@@ -920,7 +920,7 @@ namespace CalnoRix
                                 }
                                 if (infoAutoUpdate.isRMSAppUpdateEnabled)
                                 {
-                                    msg += String.Format("- RMS 보드 펌웨어 버전 : v{0}.{1}.{2}\n",
+                                    msg += String.Format("- RMS 보드 펌웨어 버전 : v{0}.{1}.{2}.{3}\n",
                                         infoAutoUpdate.versionRMSApp[0], infoAutoUpdate.versionRMSApp[1], infoAutoUpdate.versionRMSApp[2], infoAutoUpdate.versionRMSApp[3]);
                                 }
                                 if (infoAutoUpdate.isIWBUpdateEnabled)
