@@ -604,7 +604,7 @@ namespace CalnoRix
         private byte[] ConvertCommandToBytes(String command)
         {
             List<byte> codes = new List<byte>();
-            string[] commandBytes = ConvertToHex(command).Split(' ');
+            string[] commandBytes = ConvertToHex(command).Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             foreach (string b in commandBytes)
             {
                 byte code;
