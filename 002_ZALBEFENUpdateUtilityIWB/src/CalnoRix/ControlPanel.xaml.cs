@@ -219,7 +219,7 @@ namespace CalnoRix
 
         void ProjectorControlButton_Click(object sender, RoutedEventArgs e)
         {
-            remoteControl.ControlProjector((ProjectorControl)((Button)sender).Tag);
+            remoteControl.ControlProjector((ProjectorCommand)((Button)sender).Tag);
         }
 
         void AVPlayerControlButton_Click(object sender, RoutedEventArgs e)
