@@ -105,7 +105,7 @@ namespace ZalbefenController
         int apConnected;
         byte[][] platforms;
         byte platform;
-        bool linked;
+        bool linked, linking;
 
         public Controller(byte model, byte fwMajor, byte fwMinor, ushort port)
         {
@@ -154,7 +154,7 @@ namespace ZalbefenController
             apConnected = 0;
             platforms = new[] { B(0, 0), B(0), B(0, 0) };              // YouTube, Facebook, Custom
             platform = 0;
-            linked = false;
+            linked = linking = false;
         }
 
         public void Serve(TcpClient client)
@@ -350,8 +350,12 @@ namespace ZalbefenController
             }
             if (type == IWB_NOTIFICATION)
             {
-                if (msg == 16)                                          // YOUTUBE_ACCOUNT_AUTH_WAIT_PULSE -> the link request's result
+                if (msg == 16)                                          // YOUTUBE_ACCOUNT_AUTH_WAIT_PULSE -> the link request's result:
+                {                                                       // the user has entered the code on the auth site by now
+                    linked |= linking;
+                    linking = false;
                     o.Add(Notify(146, 0, id, linked ? SUCCESS : PENDING));
+                }
                 return;
             }
 
@@ -367,23 +371,30 @@ namespace ZalbefenController
                         apConnected = d[0];
                     o.Add(Notify(130, d.Length > 0 ? d[0] : 0, known ? SUCCESS : NO_SUCH_RECORD));
                     break;
-                case 3: Store(iwbDisplay, d); break;                    // DISPLAY_CONFIGURATION
+                case 3:                                                 // DISPLAY_CONFIGURATION -> DISPLAY_CONFIGURATION_CHANGED (all)
+                    Store(iwbDisplay, d);
+                    o.Add(Notify(162, 0x07, iwbDisplay));
+                    break;
                 case 4:                                                 // START_APP_UPDATE -> APP_UPDATE_RESULT
                     iwbApp = (byte[])iwbUpdateVersion.Clone();
                     o.Add(Notify(131, SUCCESS));
                     break;
                 case 16: o.Add(Notify(144, 1, 0)); break;               // START_STREAMING -> STREAMING_STATUS_CHANGED on
                 case 17: o.Add(Notify(144, 0, 0)); break;               // STOP_STREAMING -> off
-                case 18:                                                // START_LINK_YOUTUBE_ACCOUNT -> YOUTUBE_ACCOUNT_REQ_RESULT
-                    linked = true;
-                    o.Add(Notify(146, 0, id, SUCCESS));
+                case 18:                                                // START_LINK_YOUTUBE_ACCOUNT -> YOUTUBE_ACCOUNT_REQ_RESULT pending:
+                    linking = true;                                     // the program shows the auth site and sends wait pulses
+                    o.Add(Notify(146, 0, id, PENDING));
                     break;
                 case 19: o.Add(Notify(146, 1, id, linked ? SUCCESS : FAILURE)); break;   // START_VERIFY_YOUTUBE_ACCOUNT
                 case 20:                                                // START_UNLINK_YOUTUBE_ACCOUNT
                     linked = false;
                     o.Add(Notify(146, 2, id, SUCCESS));
                     break;
-                case 23: Store(streaming, d); break;                    // STREAMING_CONFIGURATION
+                case 21: linking = false; break;                        // CANCEL_LIVECAST_ACCOUNT_LINK
+                case 23:                                                // STREAMING_CONFIGURATION -> STREAMING_CONFIGURATION_CHANGED (all)
+                    Store(streaming, d);
+                    o.Add(Notify(160, 0x0F, streaming));
+                    break;
                 case 24:                                                // STREAMING_PLATFORM_SETTINGS [platform, current, settings...]
                     if (d.Length >= 2 && d[0] < 3)
                     {
@@ -392,7 +403,10 @@ namespace ZalbefenController
                             platform = d[0];
                     }
                     break;
-                case 25: Store(recording, d); break;                    // RECORDING_CONFIGURATION
+                case 25:                                                // RECORDING_CONFIGURATION -> RECORDING_CONFIGURATION_CHANGED
+                    Store(recording, d);
+                    o.Add(Notify(161, 0x06, recording));                // duration and qualities
+                    break;
                 case 27: o.Add(Notify(147, SUCCESS)); break;            // TEST_INTERNET_CONNECTION -> INTERNET_CONNECTION_TEST_RESULT
                 case 28: Store(profiles, d); break;                     // RECORDING_PROFILE_CONFIGURATION
             }
