@@ -183,11 +183,15 @@ namespace CalnoRix
                     StatusChanged(this, zalbefenStatus);
                 }
 
-                Thread.Sleep(200);
-                SetGeneralConfiguration(generalConfig);
-                if (GeneralConfigurationGot != null)
+                // BLED-SW86 has no general, projector and screen/elevator configuration (never got: nothing to send)
+                if (_controllerModel != ControllerModel.BLED_SW86)
                 {
-                    GeneralConfigurationGot(this, generalConfig);
+                    Thread.Sleep(200);
+                    SetGeneralConfiguration(generalConfig);
+                    if (GeneralConfigurationGot != null)
+                    {
+                        GeneralConfigurationGot(this, generalConfig);
+                    }
                 }
 
                 Thread.Sleep(200);
@@ -206,6 +210,12 @@ namespace CalnoRix
                 if (AudioStatusChanged != null)
                 {
                     AudioStatusChanged(this, audioStatus);
+                }
+
+                if (_controllerModel == ControllerModel.BLED_SW86)
+                {
+                    reader.Close();
+                    return;
                 }
 
                 Thread.Sleep(200);
