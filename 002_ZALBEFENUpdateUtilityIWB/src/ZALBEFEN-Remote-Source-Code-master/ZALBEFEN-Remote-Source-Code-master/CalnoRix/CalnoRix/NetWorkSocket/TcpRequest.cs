@@ -47,8 +47,8 @@ namespace CalnoRix
             try
             {
                 tcpClient = new TcpClient(System.Net.Sockets.AddressFamily.InterNetwork);
+                _connectionStatus = ConnectionStatus.Connecting;    // before the reply can come back (and Disconnect)
                 tcpClient.BeginConnect(hostname, port, new AsyncCallback(tcpClient_ConnectCallback), tcpClient);
-                _connectionStatus = ConnectionStatus.Connecting;
 
                 timer = new Timer(TimerCallback_ReplyTimeout);
                 timer.Change(4000, Timeout.Infinite);
@@ -57,6 +57,7 @@ namespace CalnoRix
             catch
             {
                 tcpClient = null;
+                _connectionStatus = ConnectionStatus.Disconnected;
                 return false;
             }
 
