@@ -232,10 +232,10 @@ namespace CalnoRix
 
         public void TestInternetConnection(out IWB_ResponseCode result)
         {
+            this.isInternetConnTestFinished = false;    // before the result can come back
             this.wbDevice.StartInternetConnectionTest();
             var startTime = DateTime.Now;
             result = IWB_ResponseCode.Failure;
-            this.isInternetConnTestFinished = false;
             do
             {
                 if ((DateTime.Now - startTime).TotalMilliseconds > 11000)
