@@ -120,8 +120,8 @@ namespace ZalbefenController
         {
             status = new byte[] { 0, 0, 20, 0, 20, 0, 20, 0, 20, 0, 0 };
             // start input, USB, EDID, PC/projector power on start and off on exit, WOL MAC and port,
-            // password, auto screen off and its time, auto exit and its time, then by model
-            general = B(0, 0, 0, 1, 1, 1, 1, 0x02, 0, 0, 0, 0, 0x10, LE16(9), 0, 1, LE16(10), 0, LE16(60),
+            // password, auto screen off and its time, auto exit and its time (steps of 600: 30 minutes), then by model
+            general = B(0, 0, 0, 1, 1, 1, 1, 0x02, 0, 0, 0, 0, 0x10, LE16(9), 0, 1, LE16(10), 0, LE16(1800),
                 model == 1 ? B(1)                               // start page
                            : B(0, 0, 0, 0, 1, 1, 0, 1, 0));     // HDMI1-3 source, aux, amp on/off, sub board, start page, projector 2
             int numofAudioSource = model == 1 ? 8 : model == 3 ? 4 : model == 8 ? 1 : 7;

@@ -115,6 +115,7 @@ namespace CalnoRix
                 USBSelectionGroupHeader = CalnoRix.Languages.Texts.USBPortForHDMI3VGA;
 
                 gridExtendedFunctions.Visibility = Visibility.Collapsed;
+                checkBoxAmpPowerOn.Visibility = checkBoxAmpPowerOff.Visibility = Visibility.Collapsed;
             }
             else
             {
@@ -123,6 +124,7 @@ namespace CalnoRix
                 USBSelectionGroupHeader = CalnoRix.Languages.Texts.USBPortForHDMI3;
 
                 gridExtendedFunctions.Visibility = Visibility.Visible;
+                checkBoxAmpPowerOn.Visibility = checkBoxAmpPowerOff.Visibility = Visibility.Visible;
 
                 if (remoteControl.ControllerModel == ControllerModel.ZALBEFEN_2000 && !remoteControl.ControllerAdditionalInformation.isMatrixSwitchingEnabled)
                     groupBoxHDMIOutput.Visibility = Visibility.Collapsed;

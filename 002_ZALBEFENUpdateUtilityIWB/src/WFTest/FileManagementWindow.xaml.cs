@@ -307,7 +307,6 @@ namespace CalnoRix
 
         private void DeleteRecordingFilesButton_Click(object sender, RoutedEventArgs e)
         {
-            remoteControl.EraseRecordingFiles();
         }
 
         void recordingFiles_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
