@@ -10,8 +10,13 @@
 // Legacy values are little-endian, IWB payloads big-endian.
 // Usage: ZalbefenController --port 5000 [--model 2] [--firmware 1.80] [--ftp-helper-port 7000]
 //   model: 0 IAP, 1 ZALBEFEN_1000, 2 ZALBEFEN_2000, 3 RLC_3000, 8 BLED_SW86
+// Firmware update (serial: a pty or virtual COM port bridged to the TCP port): after the update-mode command 03 44|45 CS
+// (acked like any short frame) the connection carries a YMODEM transfer, handed to Debian's lrzsz `rz --ymodem -y` (file
+// into the current folder; bytes read with the command go to rz first). When rz succeeds the firmware (44) or RMS micom
+// (45) minor version is raised; either way the protocol is answered again on that connection. Without rz: logged only.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -163,7 +168,8 @@ namespace ZalbefenController
             Console.WriteLine("{0} connected", remote);
             var frame = new byte[256];
             var buffer = new byte[1024];
-            int wp = 0, n;
+            int wp = 0, n, update = 0;
+            byte[] rest = null;
             try
             {
                 using (client)
@@ -188,6 +194,12 @@ namespace ZalbefenController
                                     throw new InvalidDataException();
                                 lock (sync)
                                     Handle(f, output);
+                                if (f[0] == 3 && (f[1] == 0x44 || f[1] == 0x45))
+                                {
+                                    update = f[1];                    // update mode: the rest of the chunk is YMODEM
+                                    rest = buffer[(i + 1)..n];
+                                    break;
+                                }
                             }
                             catch (Exception e) when (e is InvalidDataException || e is ArgumentException || e is IndexOutOfRangeException)
                             {
@@ -199,6 +211,10 @@ namespace ZalbefenController
                             Log("->", r);
                             ns.Write(r, 0, r.Length);
                         }
+                        if (update != 0 && Receive(client.Client, ns, rest))
+                            lock (sync)
+                                if (update == 0x44) fwMinor++; else rmsVersion[5]++;
+                        update = 0;
                     }
                 }
             }
@@ -206,6 +222,49 @@ namespace ZalbefenController
             {
             }
             Console.WriteLine("{0} disconnected", remote);
+        }
+
+        // YMODEM through rz, joined to the connection by pipes (not a pty: rz flushes its terminal on exit, its last ACK with it)
+        static bool Receive(Socket socket, NetworkStream ns, byte[] rest)
+        {
+            try
+            {
+                using Process rz = Process.Start(new ProcessStartInfo("rz", "--ymodem -y") { RedirectStandardInput = true, RedirectStandardOutput = true });
+                Stream input = rz.StandardInput.BaseStream;
+                Task output = rz.StandardOutput.BaseStream.CopyToAsync(ns);
+                var buffer = new byte[1024];
+                input.Write(rest);
+                input.Flush();
+                while (!rz.HasExited)
+                {
+                    if (!socket.Poll(100000, SelectMode.SelectRead) || rz.HasExited)
+                        continue;                                       // what comes after rz's end is the protocol's
+                    int n = ns.Read(buffer, 0, buffer.Length);
+                    if (n == 0)
+                    {
+                        rz.Kill();                                      // the connection is gone
+                        break;
+                    }
+                    try
+                    {
+                        input.Write(buffer, 0, n);
+                        input.Flush();
+                    }
+                    catch (IOException)
+                    {
+                        break;                                          // rz has ended: bytes sent after its last ACK are lost
+                    }
+                }
+                rz.WaitForExit();
+                output.Wait();                                          // rz's last ACK
+                Console.WriteLine("rz exited with {0}", rz.ExitCode);
+                return rz.ExitCode == 0;
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine("rz: {0}", e.Message);                // not installed, or the connection is lost
+                return false;
+            }
         }
 
         void Handle(byte[] f, List<byte[]> o)
