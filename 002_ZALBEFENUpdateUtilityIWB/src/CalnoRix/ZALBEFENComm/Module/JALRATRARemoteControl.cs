@@ -5,7 +5,6 @@ using System.IO.Ports;
 using System.IO.MemoryMappedFiles;
 using System.Text;
 using System.Threading;
-using VelriMex.WPFControls;
 using CalnoRix.Languages;
 using ZendaNo.IWBAdmin;
 
