@@ -5,9 +5,9 @@ using System.Collections.Generic;
 namespace System.Windows
 {
     public enum Visibility { Visible, Hidden, Collapsed }
-    public enum MessageBoxImage { None = 0, Hand = 16, Stop = 16, Error = 16, Question = 32, Exclamation = 48, Warning = 48, Asterisk = 64, Information = 64 }
-    public enum MessageBoxButton { OK = 0, OKCancel = 1, YesNoCancel = 3, YesNo = 4 }
-    public enum MessageBoxResult { None = 0, OK = 1, Cancel = 2, Yes = 6, No = 7 }
+    public enum MessageBoxImage { None = 0, Hand = 16, Error = 16, Exclamation = 48 }
+    public enum MessageBoxButton { OK = 0 }
+    public enum MessageBoxResult { None = 0, OK = 1 }
 
     public class Application
     {
@@ -22,7 +22,6 @@ namespace System.Windows.Threading
     {
         public bool CheckAccess() { return true; }
         public void Invoke(Action action) { action(); }
-        public object Invoke(Delegate method, params object[] args) { return method.DynamicInvoke(args); }
     }
 }
 
