@@ -73,6 +73,20 @@ namespace CalnoRix.Tests
         }
 
         [Theory]
+        [InlineData("<CameraSettings><Other /></CameraSettings>")]
+        [InlineData("<CameraSettings><CameraInfos><CameraInfo><Speed>20</Speed></CameraInfo></CameraInfos></CameraSettings>")]
+        public void CameraSettingsFileWithFewerCamerasStillHasTwo(string xml)
+        {
+            Directory.CreateDirectory(folder);
+            string path = PathOf("short.config");
+            File.WriteAllText(path, xml);
+
+            var loaded = CameraSettings.LoadSettingsFrom(path);
+
+            Assert.Equal(CameraInfo.DefSpeed, loaded.Camera2.Speed);
+        }
+
+        [Theory]
         [InlineData(CameraInfo.MinSpeed - 1, CameraInfo.DefSpeed)]
         [InlineData(CameraInfo.MaxSpeed + 1, CameraInfo.DefSpeed)]
         [InlineData(CameraInfo.MaxSpeed, CameraInfo.MaxSpeed)]

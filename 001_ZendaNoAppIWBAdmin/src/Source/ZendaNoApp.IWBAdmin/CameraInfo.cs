@@ -102,7 +102,7 @@ namespace ZendaNo.IWBAdmin
 						/// Presets
 						List<CameraPresetInfo> presets = null;
 						try {
-							XmlSerializer slzr = new XmlSerializer(this.Presets.GetType(), new XmlRootAttribute(reader.Name));
+							XmlSerializer slzr = ConfigHelper.GetSerializer(this.Presets.GetType(), reader.Name);
 							presets = slzr.Deserialize(reader) as List<CameraPresetInfo>;
 						} catch (Exception) { }
 						if (presets != null) {
@@ -131,7 +131,7 @@ namespace ZendaNo.IWBAdmin
 			ns.Add("", "");
 
 			/// Presets
-			XmlSerializer slzr = new XmlSerializer(this.Presets.GetType(), new XmlRootAttribute(ConfigHelper.GetPropertyName(() => Presets)));
+			XmlSerializer slzr = ConfigHelper.GetSerializer(this.Presets.GetType(), ConfigHelper.GetPropertyName(() => Presets));
 			slzr.Serialize(writer, this.Presets, ns);
 		}
 		#endregion

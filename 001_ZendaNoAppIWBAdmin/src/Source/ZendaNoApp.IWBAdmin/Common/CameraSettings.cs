@@ -45,6 +45,10 @@ namespace ZendaNo.IWBAdmin
 					info.Validate();
 				}
 			}
+			/// Camera1 and Camera2 are always there
+			while (cameraInfos.Count < 2) {
+				cameraInfos.Add(new CameraInfo());
+			}
 		}
 		#endregion
 
@@ -127,7 +131,7 @@ namespace ZendaNo.IWBAdmin
 						/// CameraInfos
 						List<CameraInfo> infos = null;
 						try {
-							XmlSerializer slzr = new XmlSerializer(CameraInfos.GetType(), new XmlRootAttribute(reader.Name));
+							XmlSerializer slzr = ConfigHelper.GetSerializer(CameraInfos.GetType(), reader.Name);
 							infos = slzr.Deserialize(reader) as List<CameraInfo>;
 						} catch (Exception) { }
 						if (infos != null) {
@@ -153,7 +157,7 @@ namespace ZendaNo.IWBAdmin
 			ns.Add("", "");
 
 			/// CameraInfos
-			XmlSerializer slzr = new XmlSerializer(CameraInfos.GetType(), new XmlRootAttribute(ConfigHelper.GetPropertyName(() => CameraInfos)));
+			XmlSerializer slzr = ConfigHelper.GetSerializer(CameraInfos.GetType(), ConfigHelper.GetPropertyName(() => CameraInfos));
 			slzr.Serialize(writer, CameraInfos, ns);
 		}
 		#endregion
