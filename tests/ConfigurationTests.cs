@@ -178,14 +178,16 @@ namespace CalnoRix.Tests
                     using (JALRATRARemoteControl remoteControl = standIn.Connect(subscribe))
                     {
                         screen.Next();
-                        remoteControl.SaveAllConfiguration(file);
+                        Assert.True(remoteControl.SaveAllConfiguration(file));
+                        Assert.False(remoteControl.SaveAllConfiguration(Path.GetDirectoryName(file)));
                         remoteControl.SendAppsTestCommand(JALRATRARemoteControl.AppsTestCommand.InitializeSetup);
                         ControllerStandIn.AwaitTaken(remoteControl);
                     }
                     using (JALRATRARemoteControl remoteControl = standIn.Connect(subscribe))
                     {
                         screen.Next();
-                        remoteControl.LoadAllConfiguration(file);
+                        Assert.False(remoteControl.LoadAllConfiguration(file + ".missing"));
+                        Assert.True(remoteControl.LoadAllConfiguration(file));
                         ControllerStandIn.AwaitTaken(remoteControl);
                     }
                     status = new Events<ZALBEFENStatus>();

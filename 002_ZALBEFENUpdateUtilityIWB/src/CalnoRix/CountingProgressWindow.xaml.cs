@@ -150,7 +150,7 @@ namespace CalnoRix
 
         protected override void OnClosing(CancelEventArgs e)
         {
-            if (!this.CanClose)
+            if (!this.CanClose && this.CancellationCallback == null)
             {
                 e.Cancel = true;
                 return;
@@ -240,6 +240,7 @@ namespace CalnoRix
         {
             this.Dispatcher.Invoke(new Action(() =>
             {
+                CleanupWorker();
                 this.CanClose = true;
                 this.Close();
             }));

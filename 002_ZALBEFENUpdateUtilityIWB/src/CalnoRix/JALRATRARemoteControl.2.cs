@@ -310,7 +310,7 @@ namespace CalnoRix
         {
             Disconnect();
             this.communications.Dispose();
-            this.timerCheckAlive.Dispose();
+            this.timerCheckAlive?.Dispose();
             this.timerCheckAlive = null;
         }
 

@@ -319,7 +319,9 @@ namespace CalnoRix
 			}
 
 			this.UpdateSizeMargin();
-			this.ApplySizeMarginConfiguration(this._pipPosition);
+			for (int i = 0; i < 4; ++i) {
+				this.ApplySizeMarginConfiguration((PIPPosition)i);
+			}
 		}
 
 		private void ApplyConfiguration()

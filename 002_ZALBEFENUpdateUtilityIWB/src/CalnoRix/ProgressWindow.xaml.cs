@@ -135,7 +135,7 @@ namespace CalnoRix
 
 		protected override void OnClosing(CancelEventArgs e)
 		{
-			if (!CanClose) {
+			if (!CanClose && CancellationCallback == null) {
 				e.Cancel = true;
 				return;
 			}
@@ -240,6 +240,7 @@ namespace CalnoRix
 						new Action(
 							delegate()
 							{
+								this.CleanupWorker();
 								this.CanClose = true;
 								this.Close();
 							}

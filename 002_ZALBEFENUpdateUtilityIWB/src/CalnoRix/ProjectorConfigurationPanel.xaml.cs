@@ -399,7 +399,8 @@ namespace CalnoRix
             projectorConfiguration.sourceSelectForVGA1 = irPanel.SourceSelectForVGA1;
             projectorConfiguration.sourceSelectForVGA2 = irPanel.SourceSelectForVGA2;
             projectorConfiguration.repeatForConfirmWhenIRPowerOff = irPanel.RepeatForConfirmWhenPowerOff;
-            remoteControl.SetProjectorConfiguration(projectorConfiguration);
+            if (!remoteControl.SetProjectorConfiguration(projectorConfiguration))
+                return;
 
             //PowerOn
             if (!remoteControl.SetIRData(ProjectorCommand.PowerOn, irPanel.PowerOnIRData))

@@ -292,6 +292,7 @@ namespace CalnoRix
                     modalWindowForIWBUpdate = null;
                     MainWindow.ShowMessageBox(success ? Texts.Information : Texts.Error, result, success ? MessageBoxImage.None : MessageBoxImage.Error, MessageBoxButton.OK);
                 }
+                infoAutoUpdate.progressStateIWBApp = success ? UpdateProgressState.Success : UpdateProgressState.Failed;
                 gotIWBUpdateResult = true;
             }));
         }   
@@ -325,7 +326,8 @@ namespace CalnoRix
                             timerForAutoUpdate = null;
                         }
                     }
-                    if (modalWindowForAutoUpdate != null)
+                    // the main board firmware step disconnects and reconnects itself
+                    if (modalWindowForAutoUpdate != null && infoAutoUpdate.state != AutoUpdateState.UpdateFirmware)
                     {
                         modalWindowForAutoUpdate.AllowClose = true;
                         modalWindowForAutoUpdate.Close();
@@ -378,8 +380,12 @@ namespace CalnoRix
             if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 Mouse.OverrideCursor = Cursors.Wait;
-                remoteControl.LoadAllConfiguration(dialog.FileName);
+                bool loaded = remoteControl.LoadAllConfiguration(dialog.FileName);
                 Mouse.OverrideCursor = null;
+                if (!loaded)
+                {
+                    MainWindow.ShowMessageBox(Texts.Error, Texts.Failed, MessageBoxImage.Error, MessageBoxButton.OK);
+                }
             }
         }
 
@@ -391,7 +397,10 @@ namespace CalnoRix
 
             if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                remoteControl.SaveAllConfiguration(dialog.FileName);
+                if (!remoteControl.SaveAllConfiguration(dialog.FileName))
+                {
+                    MainWindow.ShowMessageBox(Texts.Error, Texts.Failed, MessageBoxImage.Error, MessageBoxButton.OK);
+                }
             }
         }
 
@@ -758,7 +767,10 @@ namespace CalnoRix
                         modalWindowForAutoUpdateFileCheck.AllowClose = true;
                         modalWindowForAutoUpdateFileCheck.Close();
                         modalWindowForAutoUpdateFileCheck = null;
-                        MainWindow.ShowMessageBox(Texts.Error, "업데이트 파일을 확인할 수 없습니다.", MessageBoxImage.Error, MessageBoxButton.OK);
+                        if (infoAutoUpdate.numofUpdateDevice == 0)
+                            MainWindow.ShowMessageBox(Texts.Information, "업데이트 할 파일이 없습니다.", MessageBoxImage.None, MessageBoxButton.OK);
+                        else
+                            MainWindow.ShowMessageBox(Texts.Error, "업데이트 파일을 확인할 수 없습니다.", MessageBoxImage.Error, MessageBoxButton.OK);
                     }                    
                 }
             }));
@@ -1253,7 +1265,7 @@ namespace CalnoRix
                     else
                     {
                         infoAutoUpdate.countWaiting++;
-                        if (gotIWBUpdateResult)
+                        if (gotIWBUpdateResult && infoAutoUpdate.progressStateIWBApp == UpdateProgressState.Success)
                         {
                             infoAutoUpdate.countUpdatingDevice++;
                             infoAutoUpdate.progressStateIWBApp = UpdateProgressState.Success;
@@ -1262,7 +1274,7 @@ namespace CalnoRix
                             infoAutoUpdate.isStateStarting = true;
                             infoAutoUpdate.state = AutoUpdateState.FinalizeUpdate;
                         }
-                        else if (infoAutoUpdate.countWaiting == 240) // 4 minutes timeout
+                        else if (gotIWBUpdateResult || infoAutoUpdate.countWaiting == 240) // failed, or 4 minutes timeout
                         {
                             infoAutoUpdate.progressStateIWBApp = UpdateProgressState.Failed;
                             timerContinue = false;

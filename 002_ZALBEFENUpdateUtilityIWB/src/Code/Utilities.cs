@@ -139,9 +139,9 @@ namespace CalnoRix
                             if (!filePath.EndsWith(".exe"))
                             {
                                 filePath = filePath.Substring(0, filePath.LastIndexOf(".exe", StringComparison.Ordinal) + ".exe".Length);
-                                FileInfo fileInfo = new FileInfo(filePath);
-                                return fileInfo.FullName;
                             }
+                            FileInfo fileInfo = new FileInfo(filePath);
+                            return fileInfo.FullName;
                         }
                         catch (Exception e)
                         {

@@ -430,6 +430,7 @@ namespace CalnoRix
             }
             catch (Exception)
             {
+                result = MovingFileResult.StopedUnexpectedly;
             }
 
             if (result != MovingFileResult.Success)

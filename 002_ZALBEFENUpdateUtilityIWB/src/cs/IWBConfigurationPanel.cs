@@ -367,7 +367,7 @@ namespace CalnoRix
             {
                 _isIWBBoardPresent = value;
                 NotifyPropertyChanged("IsIWBBoardPresent");
-                NotifyPropertyChanged("AutoDisplayConfigration");
+                AutoDisplayConfigration = _autoDisplayConfigration;    // the student panel's visibility follows the board
             }
         }
 
@@ -645,6 +645,7 @@ namespace CalnoRix
                             {
                                 MainWindow.ShowMessageBox(Languages.Texts.Information, "FTP서버의 녹화파일 저장 드라이브가 변경되었습니다.\n" +
                                                                                      "FTP서버를 리부팅하시기 바랍니다.\n", MessageBoxImage.None, MessageBoxButton.OK);
+                                _previousSelectedFTPServerDrive = SelectedFTPServerDrive;
                             }
                         }
                         else

@@ -396,6 +396,7 @@ namespace CalnoRix
                         height++;
                     yuv = new byte[width * height * 3 / 2];
                     ConvertRGBToYUV420(bitmap, width, height, yuv);
+                    bitmap.Dispose();
                 }
                 catch
                 {
@@ -416,7 +417,7 @@ namespace CalnoRix
                         {
                             System.IO.File.Delete(filename);
                         }
-                        System.IO.BinaryWriter fileWriter = new System.IO.BinaryWriter(System.IO.File.OpenWrite(filename));
+                        using System.IO.BinaryWriter fileWriter = new System.IO.BinaryWriter(System.IO.File.OpenWrite(filename));
                         fileWriter.Write((ushort)width);
                         fileWriter.Write((ushort)height);
                         fileWriter.Write(yuv);
@@ -490,7 +491,7 @@ namespace CalnoRix
                 byte[] yuv;
                 try
                 {
-                    System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(openDialog.FileName);
+                    using System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(openDialog.FileName);
                     width = bitmap.Width;
                     height = bitmap.Height;
                     if (width % 2 != 0)

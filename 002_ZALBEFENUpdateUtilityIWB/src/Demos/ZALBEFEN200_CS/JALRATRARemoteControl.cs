@@ -69,7 +69,10 @@ namespace CalnoRix
 
         public void ClearPendingData()
         {
-            packetReceiving.Clear();
+            lock (packetReceiving)
+            {
+                packetReceiving.Clear();
+            }
         }
 
 

@@ -78,6 +78,8 @@ namespace CalnoRix
                 preventUpdateMainDisplay = true;
 
                 PIPMainView mainView = value;
+                _mainWidth = 0;     // x and y are clamped against the new size, not the previous one
+                _mainHeight = 0;
                 MainX = mainView.x;
                 MainY = mainView.y;
                 MainWidth = mainView.width;

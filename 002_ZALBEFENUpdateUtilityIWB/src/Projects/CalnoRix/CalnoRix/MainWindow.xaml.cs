@@ -181,7 +181,9 @@ namespace CalnoRix
 
 			string version = assemblyFileVersion.FileVersion;
 
-			Title = Title + "  v" + version.Replace(".0", "");
+			while (version.EndsWith(".0"))		// only the trailing zero parts
+				version = version.Substring(0, version.Length - 2);
+			Title = Title + "  v" + version;
 
 			remoteControl.ConnectionStatusChanged += new JALRATRARemoteControl.ConnectionStatusChangedEventHandler(remoteControl_ConnectionStatusChanged);
 			generalConfigurationPanel.SetRemoteControl(remoteControl);

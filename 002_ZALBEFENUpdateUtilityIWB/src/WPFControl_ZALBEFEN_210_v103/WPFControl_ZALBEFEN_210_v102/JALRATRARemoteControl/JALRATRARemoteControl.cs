@@ -121,12 +121,12 @@ namespace CalnoRix
             return result;
         }
 
-        public void SaveAllConfiguration(String filename)
+        public Boolean SaveAllConfiguration(String filename)
         {
             if (!System.IO.File.Exists(filename))
             {
                 var directoryName = System.IO.Path.GetDirectoryName(filename);
-                if (!System.IO.Directory.Exists(directoryName))
+                if (!string.IsNullOrEmpty(directoryName) && !System.IO.Directory.Exists(directoryName))
                     System.IO.Directory.CreateDirectory(directoryName);
             }
             try
@@ -142,21 +142,23 @@ namespace CalnoRix
                     screenElevatorConfig = this.screenElevatorConfig
                 };
 
-                TextWriter writer = new StreamWriter(filename);
+                using TextWriter writer = new StreamWriter(filename);
                 var serializer = new XmlSerializer(typeof(ZALBEFENSettings));
                 serializer.Serialize(writer, data);
                 writer.Close();
+                return true;
             }
             catch (Exception ex)
             {
+                return false;
             }
         }
 
-        public void LoadAllConfiguration(String filename)
+        public Boolean LoadAllConfiguration(String filename)
         {
             try
             {
-                TextReader reader = new StreamReader(filename);
+                using TextReader reader = new StreamReader(filename);
                 var serializer = new XmlSerializer(typeof(ZALBEFENSettings));
                 var data = (ZALBEFENSettings)serializer.Deserialize(reader);
                 this.zalbefenStatus = data.zalbefenStatus;
@@ -215,7 +217,7 @@ namespace CalnoRix
                 if (_controllerModel == ControllerModel.BLED_SW86)
                 {
                     reader.Close();
-                    return;
+                    return true;
                 }
 
                 Thread.Sleep(200);
@@ -253,9 +255,11 @@ namespace CalnoRix
                 }
                 Thread.Sleep(200);
                 reader.Close();
+                return true;
             }
             catch (Exception ex)
             {
+                return false;
             }
         }
         public void GetFileTransferConfiguration(ref FileTransferConfiguration config)
@@ -340,6 +344,7 @@ namespace CalnoRix
                         }
                         catch (Exception ex)
                         {
+                            serialPort.Dispose();
                         }
                         isUpdating = false;
                     }

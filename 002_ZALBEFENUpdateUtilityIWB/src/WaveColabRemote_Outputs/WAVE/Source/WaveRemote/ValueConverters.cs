@@ -17,9 +17,15 @@ namespace CalnoRix
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
             Reverse();
-            var result = this.Aggregate(value, (current, converter) => converter.ConvertBack(current, targetType, parameter, culture));
-            Reverse();
-            return result;
+            try
+            {
+                var result = this.Aggregate(value, (current, converter) => converter.ConvertBack(current, targetType, parameter, culture));
+                return result;
+            }
+            finally
+            {
+                Reverse();
+            }
         }
     }
 }

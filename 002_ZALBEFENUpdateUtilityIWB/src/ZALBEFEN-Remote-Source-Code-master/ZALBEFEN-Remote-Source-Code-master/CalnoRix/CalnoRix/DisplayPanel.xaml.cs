@@ -81,7 +81,7 @@ namespace CalnoRix
         {
             get
             {
-                if (_selectedIndex == -1)
+                if (_selectedIndex == -1 || _displayTemplateItems == null || _selectedIndex >= _displayTemplateItems.Count)
                     return -1;
                 else
                     return _displayTemplateItems[_selectedIndex].id;
