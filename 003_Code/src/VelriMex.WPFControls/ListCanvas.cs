@@ -384,7 +384,7 @@ namespace VelriMex.WPFControls
 
                 if (itemVM == null)
                 {
-                    break;
+                    continue;
                 }
 
                 var rect = TranslateRectFromViewModel(itemVM.ViewModelBoundary);
@@ -492,7 +492,7 @@ namespace VelriMex.WPFControls
                 return;
 
 
-            if (!ViewModelBoundary.Contains(e.GetPosition(ItemsCanvas)))
+            if (!ItemsCanvasBoundary.Contains(e.GetPosition(ItemsCanvas)))
             {
                 e.Handled = true;
             }
@@ -516,7 +516,7 @@ namespace VelriMex.WPFControls
         {
             if (SelectedItems.Count > 0)
             {
-                var viewModelsToRemove = SelectedItems.Cast<IListCanvasItemVM>().Where(x => !x.IsSelectable).ToList();
+                var viewModelsToRemove = SelectedItems.OfType<IListCanvasItemVM>().Where(x => !x.IsSelectable).ToList();
 
                 if (viewModelsToRemove.Count > 0)
                 {

@@ -20,7 +20,7 @@ namespace VelriMex.WPFControls.Core
                         as TreeViewItem;
 
                 if (childItem == null) continue;
-                if (item == srcItem)
+                if (Equals(item, srcItem))
                 {
                     // found it : item and childItem is target or they are the same
                     if (childItem == null)

@@ -2,6 +2,7 @@ namespace VelriMex.WPFControls.Languages
 {
     using System;
     using System.ComponentModel;
+    using System.Globalization;
     using System.Linq;
     using System.Reflection;
     using System.Resources;
@@ -72,8 +73,8 @@ namespace VelriMex.WPFControls.Languages
             IProvideValueTarget provideValueTarget = serviceProvider.GetService(typeof(IProvideValueTarget)) as IProvideValueTarget;
             if (provideValueTarget != null)
             {
-                // Check if the TargetObject is a dependency object, and its property is a dependency property.
-                if (provideValueTarget.TargetObject is DependencyObject && provideValueTarget.TargetProperty is DependencyProperty)
+                // Check if there is a TargetObject; in a template or a style setter it is not a dependency object.
+                if (provideValueTarget.TargetObject != null)
                 {
                     if (ResourceManager != null)
                     {
@@ -155,7 +156,9 @@ namespace VelriMex.WPFControls.Languages
             {
                 try
                 {
-                    return new ResourceManager(startupAssembly.GetName().Name + ".Languages.Texts", startupAssembly);
+                    var resourceManager = new ResourceManager(startupAssembly.GetName().Name + ".Languages.Texts", startupAssembly);
+                    resourceManager.GetResourceSet(CultureInfo.InvariantCulture, true, true);
+                    return resourceManager;
                 }
                 catch (MissingManifestResourceException) { }
             }

@@ -302,10 +302,8 @@ namespace VelriMex.WPFControls
                         var adorner = itemContainer.TransformDecorator.Adorner;
                         if (adorner == null) return;
 
-                        if (HorOffset != 0)
-                            adorner.OffsetX = HorOffset;
-                        if (VerOffset != 0)
-                            adorner.OffsetY = VerOffset;
+                        adorner.OffsetX = HorOffset;
+                        adorner.OffsetY = VerOffset;
                     }
                     break;
 
@@ -316,7 +314,7 @@ namespace VelriMex.WPFControls
                         AdornedControl tranformDecorator = itemContainer.TransformDecorator;
                         if (tranformDecorator.Adorner == null) return;
 
-                        if (HorOffset != 0)
+                        if (HorResizeDirection != 0)
                         {
                             double delta = item.Width * (HorOffset / this.DraggingItem.Width);
                             if (HorResizeDirection < 0)
@@ -324,7 +322,7 @@ namespace VelriMex.WPFControls
                             tranformDecorator.Width = item.Width + delta * HorResizeDirection;
                         }
 
-                        if (VerOffset != 0)
+                        if (VerResizeDirection != 0)
                         {
                             double delta = item.Height * (VerOffset / this.DraggingItem.Height);
                             if (VerResizeDirection < 0)

@@ -18,7 +18,7 @@ namespace VelriMex.WPFControls.Core.Converters
             if (value.Equals(Activator.CreateInstance(valueType)))
                 return true;
 
-            return !(bool)value;
+            return false;
         }
 
 		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

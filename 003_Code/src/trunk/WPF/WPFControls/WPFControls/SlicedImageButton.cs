@@ -147,7 +147,7 @@ namespace VelriMex.WPFControls
         {
             string path = e.NewValue as string;
             if (string.IsNullOrEmpty(path)) return;
-            Application.GetResourceStream(new Uri(path));
+            Application.GetResourceStream(new Uri(path, UriKind.RelativeOrAbsolute))?.Stream.Dispose();
         }
     }
 }
