@@ -384,10 +384,9 @@ namespace CalnoRix
                 System.Windows.Input.Mouse.OverrideCursor = Cursors.Wait;
                 int width, height;
                 byte[] yuv;
-                System.Drawing.Bitmap bitmap;
                 try
                 {
-                    bitmap = new System.Drawing.Bitmap(openDialog.FileName);
+                    using System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(openDialog.FileName);
                     width = bitmap.Width;
                     height = bitmap.Height;
                     if (width % 2 != 0)
@@ -396,7 +395,6 @@ namespace CalnoRix
                         height++;
                     yuv = new byte[width * height * 3 / 2];
                     ConvertRGBToYUV420(bitmap, width, height, yuv);
-                    bitmap.Dispose();
                 }
                 catch
                 {

@@ -15,10 +15,11 @@ namespace ZendaNo.IWBAdmin {
 		/// A serializer with its own root is built once: each new one loads another assembly.
 		public static XmlSerializer GetSerializer(Type type, string rootName) {
 			lock (serializers) {
+				string key = type.FullName + "/" + rootName;
 				XmlSerializer slzr;
-				if (!serializers.TryGetValue(type.FullName + "/" + rootName, out slzr)) {
+				if (!serializers.TryGetValue(key, out slzr)) {
 					slzr = new XmlSerializer(type, new XmlRootAttribute(rootName));
-					serializers[type.FullName + "/" + rootName] = slzr;
+					serializers[key] = slzr;
 				}
 				return slzr;
 			}

@@ -19,8 +19,7 @@ namespace CalnoRix
             Reverse();
             try
             {
-                var result = this.Aggregate(value, (current, converter) => converter.ConvertBack(current, targetType, parameter, culture));
-                return result;
+                return this.Aggregate(value, (current, converter) => converter.ConvertBack(current, targetType, parameter, culture));
             }
             finally
             {
