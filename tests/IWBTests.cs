@@ -93,6 +93,7 @@ namespace CalnoRix.Tests
                     config.mediumQualityProfile = new VideoQualityProfile { frameRate = FrameRate.F60FPS, bitrateKbps = 3500 };
                     config.lowQualityProfile.bitrateKbps = 1200;
                     Assert.True(remoteControl.SetRecordingProfileConfiguration(config));
+                    ControllerStandIn.AwaitTaken(remoteControl);
                 }
                 using (JALRATRARemoteControl remoteControl = standIn.Connect(subscribe))
                 {
@@ -172,6 +173,7 @@ namespace CalnoRix.Tests
                     WbRemote.Instance.StreamKey = key;
                     Assert.Equal(LivecastConfigMode.Manual, WbRemote.Instance.ConfigMode);
                     WbRemote.Instance.ApplyCurrentLivecastPlatformSettings();
+                    ControllerStandIn.AwaitTaken(WbRemote.Instance.Device);
                 }
                 using (standIn.Connect(subscribe))
                 {
