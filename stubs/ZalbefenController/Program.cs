@@ -1,7 +1,7 @@
 // Stand-in for the ZALBEFEN classroom controller, the device CalnoRix configures over Ethernet (the device is not here).
 // It listens on 127.0.0.1 at the port given on its command line, reads the frames JALRATRARemoteControl builds and
-// answers them as JALRATRARemoteControl parses them (002/CalnoRix/JALRATRARemoteControl.3.cs, 002/CalnoRix/ZALBEFENComm/
-// Module/JALRATRARemoteControl.cs). What it is sent it keeps in memory, and the next inquiry answers with it.
+// answers them as JALRATRARemoteControl parses them (CalnoRix/JALRATRARemoteControl.PacketProcessing.cs,
+// CalnoRix/JALRATRARemoteControl.IWB.cs). What it is sent it keeps in memory, and the next inquiry answers with it.
 //   PC -> controller    [LEN, 0C, FF, CMD, params..., CS]      IWB: [LEN, 0C, FF, 70|72|75, msgId, subId, 00, payload..., CS]
 //   controller -> PC    [03, 0C, CS] ack (keep-alive, sets, controls), [03, 0B, CS] bad checksum,
 //                       [07, 08, x, cdc, x, x, CS] status, [07, 09, major, minor, model, flags, CS] version,
