@@ -82,7 +82,7 @@ namespace VelriMex.WPFControls.Languages
                         string value = ResourceManager.GetString(this.ResourceKey);
 
                         // Apply string format if necessary.
-                        if ((this.StringFormat as string) != null)
+                        if (this.StringFormat != null)
                             value = string.Format(this.StringFormat, value);
 
                         return value;
