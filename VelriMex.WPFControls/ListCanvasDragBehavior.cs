@@ -368,20 +368,20 @@ namespace VelriMex.WPFControls
 
         protected void AssociatedObject_ItemDragCompleted(object sender, DragCompletedEventArgs e)
         {
-            bool prepareNextAssociateState = false;
+            bool itemsChanged = false;
             if (DraggingThumb == null)
                 DraggingThumb = e.OriginalSource as Thumb;
             if (!e.Canceled && (HorOffset != 0 || VerOffset != 0))
             {
                 OnItemDragCompleted();
-                prepareNextAssociateState = true;
+                itemsChanged = true;
             }
             HideTracker();
             DraggingThumb = null;
             DraggingItem = null;
             DraggingItemContainer = null;
 
-            if (prepareNextAssociateState)
+            if (itemsChanged)
             {
                 if (this.AssociatedObject.ItemDragCompletedCommand != null)
                     this.AssociatedObject.ItemDragCompletedCommand.Execute(null);
