@@ -663,7 +663,7 @@ namespace CalnoRix
                     {
                         for (j = 0; j < 4; j++)
                         {
-                            if (raw[i + checkVtor.Length + j] >= '0' && raw[i + 5 + j] <= '9')
+                            if (raw[i + checkVtor.Length + j] >= '0' && raw[i + checkVtor.Length + j] <= '9')
                             {
                                 startAddress <<= 4;
                                 startAddress |= (UInt32)(raw[i + checkVtor.Length + j] - '0');
