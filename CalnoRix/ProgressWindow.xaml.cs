@@ -161,7 +161,7 @@ namespace CalnoRix
 			get
 			{
 				if (this.closeCommand == null)
-					this.closeCommand = new DelegateCommand(new Action(this.CloseCmd_Execute));
+					this.closeCommand = new DelegateCommand(this.CloseCmd_Execute);
 				return this.closeCommand;
 			}
 		}
