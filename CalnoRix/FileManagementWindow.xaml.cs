@@ -143,7 +143,7 @@ namespace CalnoRix
                 string informationForNoItems = Languages.Texts.ThereAreNoRecordingFiles;
                 if (recordingDiskInfo.errorCode == 0)
                 {
-                    USBMemoryRemainedCapacity = Utilities.FormatStringForFileSize((long)(recordingDiskInfo.usbRemainedCapacity));
+                    USBMemoryRemainedCapacity = Utilities.FormatStringForFileSize(recordingDiskInfo.usbRemainedCapacity);
                 }
                 else if (recordingDiskInfo.errorCode == 1)
                 {
@@ -157,7 +157,7 @@ namespace CalnoRix
                 }
                 else
                 {
-                    USBMemoryRemainedCapacity = Utilities.FormatStringForFileSize((long)(recordingDiskInfo.usbRemainedCapacity));
+                    USBMemoryRemainedCapacity = Utilities.FormatStringForFileSize(recordingDiskInfo.usbRemainedCapacity);
                     if (recordingDiskInfo.errorCode == 5)
                     {
                         messageBoxMessage = "녹화 중이라 이동 할 수 없습니다.";
