@@ -217,14 +217,14 @@ namespace CalnoRix
                 }
                 if (!found)
                 {
-                    if (_presetCBItems.Count < 16)
+                    if (_presetCBItems.Count < CameraInfo.MaxNumOfPresets)
                     {
-                        bool[] exist = new bool[16];
+                        bool[] exist = new bool[CameraInfo.MaxNumOfPresets];
                         foreach (var item in _presetCBItems)
                         {
                             exist[item.Id] = true;
                         }
-                        for (int i = 0; i < 16; i++)
+                        for (int i = 0; i < CameraInfo.MaxNumOfPresets; i++)
                         {
                             if (!exist[i])
                             {
