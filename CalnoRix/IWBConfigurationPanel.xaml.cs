@@ -814,9 +814,9 @@ namespace CalnoRix
 
         private void AuthenticateYouTubeAccountButton_Click(object sender, RoutedEventArgs e)
         {
-            var liveBroadcastAdd = new LivecastServiceSetupWindow();
-            liveBroadcastAdd.ShowDialog();
-            liveBroadcastAdd.Dispose();
+            var window = new LivecastServiceSetupWindow();
+            window.ShowDialog();
+            window.Dispose();
         }
 
         private void SearchStreamKeyButton_Click(object sender, RoutedEventArgs e)
