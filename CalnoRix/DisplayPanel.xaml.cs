@@ -56,10 +56,10 @@ namespace CalnoRix
             this.DataContext = this;
         }
 
-        public void SetItems(List<int> lists)
+        public void SetItems(List<int> ids)
         {
             List<DisplayTemplate> list = new List<DisplayTemplate>();
-            foreach(int t in lists)
+            foreach(int t in ids)
             {
                 if(t < listDTP.Count)
                 {
