@@ -372,7 +372,7 @@ namespace CalnoRix
 
         private void UserControl_MouseLeftButtonDown(Object sender, MouseButtonEventArgs e)
         {
-            Point point = (Point)e.GetPosition(this);
+            Point point = e.GetPosition(this);
 
             HandlePart pipHandlePart = GetHandlePart(_pipRect, point);
             if (pipHandlePart != HandlePart.None)
@@ -427,7 +427,7 @@ namespace CalnoRix
 
         private void UserControl_MouseMove(Object sender, MouseEventArgs e)
         {
-            Point point = (Point)e.GetPosition(this);
+            Point point = e.GetPosition(this);
 
             Double pixelX, pixelY;
             Double maxPixelX, maxPixelY;
