@@ -514,18 +514,18 @@ namespace CalnoRix
 				if(status == IWB_ResponseCode.Success) {
 					int indexConnectedwifi = packet[7];
 					if(iwbWiFiInfo.listAP != null && indexConnectedwifi < iwbWiFiInfo.listAP.Count) {
-						WiFiAPInformation indexConnectedWiFiInfo;
+						WiFiAPInformation wifiAP;
 						for(int j = 0; j < iwbWiFiInfo.listAP.Count; j++) {
 							if(iwbWiFiInfo.listAP[j].connected) {
-								indexConnectedWiFiInfo = iwbWiFiInfo.listAP[j];
-								indexConnectedWiFiInfo.connected = false;
-								iwbWiFiInfo.listAP[j] = indexConnectedWiFiInfo;
+								wifiAP = iwbWiFiInfo.listAP[j];
+								wifiAP.connected = false;
+								iwbWiFiInfo.listAP[j] = wifiAP;
 							}
 						}
 
-						indexConnectedWiFiInfo = iwbWiFiInfo.listAP[indexConnectedwifi];
-						indexConnectedWiFiInfo.connected = true;
-						iwbWiFiInfo.listAP[indexConnectedwifi] = indexConnectedWiFiInfo;
+						wifiAP = iwbWiFiInfo.listAP[indexConnectedwifi];
+						wifiAP.connected = true;
+						iwbWiFiInfo.listAP[indexConnectedwifi] = wifiAP;
 						iwbWiFiInfo.indexSelectedAP = indexConnectedwifi;
 
 						if(IWBWiFiInformationGot != null)
