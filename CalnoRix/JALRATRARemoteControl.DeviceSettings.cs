@@ -878,8 +878,8 @@ namespace CalnoRix
 
         public void SetCameraConfiguration(CameraConfiguration cameraConfig)
         {
-            byte[] buf = (byte[])new byte[] { 10, 0x0C, 0xFF
-                , 0x5D, 0, 0, 0, 0, 0, 0 }.Clone(); //WRITE_CAMERA_SETUP
+            byte[] buf = new byte[] { 10, 0x0C, 0xFF
+                , 0x5D, 0, 0, 0, 0, 0, 0 }; //WRITE_CAMERA_SETUP
 
             buf[5] = (byte)cameraConfig.indexProtocol;
             buf[6] = (byte)(cameraConfig.baudrate / 100);
@@ -892,8 +892,8 @@ namespace CalnoRix
 
         public void SendCameraControl(int id, CameraControlCommand command, byte param = 0)
         {
-            byte[] buf = (byte[])new byte[] { 8, 0x0C, 0xFF
-                , 0x5E, 0, 0, 0, 0 }.Clone(); //CAMERA_CONTROL
+            byte[] buf = new byte[] { 8, 0x0C, 0xFF
+                , 0x5E, 0, 0, 0, 0 }; //CAMERA_CONTROL
 
             buf[4] = (byte)id;
             buf[5] = (byte)command;
@@ -905,8 +905,8 @@ namespace CalnoRix
 
         public void SendPowerControl(bool on)
         {
-            byte[] buf = (byte[])new byte[] { 5, 0x0C, 0xFF
-                    , 0, 0 }.Clone();
+            byte[] buf = new byte[] { 5, 0x0C, 0xFF
+                    , 0, 0 };
 
             buf[3] = on ? (byte)0x22 : (byte)0x23; //SET_ROOM_PC_POWER_ON / SET_ROOM_PC_POWER_OFF
 
