@@ -58,10 +58,10 @@ namespace CalnoRix
             mainXNUD.MaxValue = 1920;
             mainYNUD.MaxValue = 1080;
 
-            mainWidthNUD.MinValue = 960;
-            mainWidthNUD.MaxValue = 1920;
-            mainHeightNUD.MinValue = 540;
-            mainHeightNUD.MaxValue = 1080;
+            mainWidthNUD.MinValue = Constants.MinMainWidth;
+            mainWidthNUD.MaxValue = Constants.MaxMainWidth;
+            mainHeightNUD.MinValue = Constants.MinMainHeight;
+            mainHeightNUD.MaxValue = Constants.MaxMainHeight;
 
             DataContext = this;
             this.Loaded += new RoutedEventHandler(UserControl_Loaded);
@@ -562,15 +562,15 @@ namespace CalnoRix
 
         private void frame_SizeChanged(object sender, SizeChangedEventArgs e)
         {
-            minMainWidth = (960.0 * frame.ActualWidth) / 1920.0;
-            maxMainWidth = (1920.0 * frame.ActualWidth) / 1920.0;
-            minMainHeight = (540.0 * frame.ActualHeight) / 1080.0;
-            maxMainHeight = (1080.0 * frame.ActualHeight) / 1080.0;
+            minMainWidth = (Constants.MinMainWidth * frame.ActualWidth) / 1920.0;
+            maxMainWidth = (Constants.MaxMainWidth * frame.ActualWidth) / 1920.0;
+            minMainHeight = (Constants.MinMainHeight * frame.ActualHeight) / 1080.0;
+            maxMainHeight = (Constants.MaxMainHeight * frame.ActualHeight) / 1080.0;
 
-            minPIPWidth = (240.0 * frame.ActualWidth) / 1920.0;
-            maxPIPWidth = (1200.0 * frame.ActualWidth) / 1920.0;
-            minPIPHeight = (160.0 * frame.ActualHeight) / 1080.0;
-            maxPIPHeight = (800.0 * frame.ActualHeight) / 1080.0;   
+            minPIPWidth = (Constants.MinPIPWidth * frame.ActualWidth) / 1920.0;
+            maxPIPWidth = (Constants.MaxPIPWidth * frame.ActualWidth) / 1920.0;
+            minPIPHeight = (Constants.MinPIPHeight * frame.ActualHeight) / 1080.0;
+            maxPIPHeight = (Constants.MaxPIPHeight * frame.ActualHeight) / 1080.0;   
 
             UpdateMainDisplay();
             UpdatePIPDisplay();

@@ -42,10 +42,10 @@ namespace CalnoRix
 		{
 			this.InitializeComponent();
 
-			this.pipWidthNUD.MinValue = 240;
-			this.pipWidthNUD.MaxValue = 1200;
-			this.pipHeightNUD.MinValue = 160;
-			this.pipHeightNUD.MaxValue = 800;
+			this.pipWidthNUD.MinValue = Constants.MinPIPWidth;
+			this.pipWidthNUD.MaxValue = Constants.MaxPIPWidth;
+			this.pipHeightNUD.MinValue = Constants.MinPIPHeight;
+			this.pipHeightNUD.MaxValue = Constants.MaxPIPHeight;
 
 			this.DataContext = this;
 		}
