@@ -37,12 +37,8 @@ namespace CalnoRix
 
         public void ProcessReceivedData(byte[] data)
         {
-            bool lockTaken = false;
-            Packet packetReceiving_ = packetReceiving;
-            try
+            lock (packetReceiving)
             {
-                Monitor.Enter(packetReceiving_ = packetReceiving, ref lockTaken);
-
                 int ticksCurrent = Environment.TickCount;
                 if (packetReceiving.wp > 0)
                 {
@@ -60,10 +56,6 @@ namespace CalnoRix
                         ProcessPacket(buf);
                     }
                 }
-            }
-            finally
-            {
-                if (lockTaken) Monitor.Exit(packetReceiving_);
             }
         }
 
