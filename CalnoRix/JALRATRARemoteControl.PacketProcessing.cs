@@ -726,7 +726,7 @@ namespace CalnoRix
 							AutoBootAcquired(this, packet[4] != 0);
 						}
 					}
-					else if ((byte)packet[3] == (int)CommandCode.GET_STREAMING_OSD_LAYOUT)
+					else if (packet[3] == (int)CommandCode.GET_STREAMING_OSD_LAYOUT)
 					{
 						int n = 4;
 
@@ -763,7 +763,7 @@ namespace CalnoRix
 							SendCommand(Command.GET_RMS_IP_CONFIGURATION);
 						}
 					}
-					else if ((byte)packet[3] == (int)CommandCode.GET_STREAMING_FTP_CONFIG)
+					else if (packet[3] == (int)CommandCode.GET_STREAMING_FTP_CONFIG)
 					{
 						if (fileTransferConfig.ipAddress == null)
 							fileTransferConfig.ipAddress = new byte[4];
@@ -788,7 +788,7 @@ namespace CalnoRix
 
 						SendCommand(Command.GET_RMS_IP_CONFIGURATION);
 					}
-					else if ((byte)packet[3] == (int)CommandCode.GET_STREAMING_CAMERA_CONFIG)
+					else if (packet[3] == (int)CommandCode.GET_STREAMING_CAMERA_CONFIG)
 					{
 						cameraConfig.indexProtocol = packet[5];
 						
@@ -803,7 +803,7 @@ namespace CalnoRix
 							CameraConfigurationGot(this, cameraConfig);
 						}
 					}
-					else if ((byte)packet[3] == (int)CommandCode.GET_STREAMING_DISPLAY_CONFIG)
+					else if (packet[3] == (int)CommandCode.GET_STREAMING_DISPLAY_CONFIG)
 					{
 						int n = packet[4];
 						streamingDisplayConfig.pipSize = Enum.IsDefined(typeof(PIPSize), n) ? (PIPSize)n : PIPSize.Size1;
@@ -817,7 +817,7 @@ namespace CalnoRix
 							StreamingDisplayConfigurationGot(this, streamingDisplayConfig);
 						}
 					}
-					else if ((byte)packet[3] == (int)CommandCode.GET_RECORDING_FILES_INFORMATION)
+					else if (packet[3] == (int)CommandCode.GET_RECORDING_FILES_INFORMATION)
                     {
 						recordingDiskInfo.errorCode = packet[4];
 						recordingDiskInfo.numofFiles = packet[5];
@@ -847,7 +847,7 @@ namespace CalnoRix
 							}
 						}
 					}
-					else if ((byte)packet[3] == (int)CommandCode.GET_RECORDING_FILE_INFORMATION)
+					else if (packet[3] == (int)CommandCode.GET_RECORDING_FILE_INFORMATION)
                     {
 						RecordingFileInfo file = new RecordingFileInfo();
 
@@ -881,7 +881,7 @@ namespace CalnoRix
 							}
 						}
 					}
-					else if ((byte)packet[3] == (int)CommandCode.GET_RECORDING_FILE_START_INFORMATION)
+					else if (packet[3] == (int)CommandCode.GET_RECORDING_FILE_START_INFORMATION)
 					{
 						// RECORDING FILE START INFORMATION acquired event
 						if (MovingRecordingFileStatusGot != null)
@@ -889,7 +889,7 @@ namespace CalnoRix
 							MovingRecordingFileStatusGot(this, packet[4] != 0, BitConverter.ToInt64(packet, 5));
 						}
 					}
-					else if ((byte)packet[3] == (int)CommandCode.MOVING_RECORDING_FILE_RESULT)
+					else if (packet[3] == (int)CommandCode.MOVING_RECORDING_FILE_RESULT)
 					{
 						// MOVING RECORDING FILE RESULT acquired event
 						if (MovingRecordingFileResultGot != null)
@@ -897,7 +897,7 @@ namespace CalnoRix
 							MovingRecordingFileResultGot(this, packet[4], packet[5]);
 						}
 					}
-					else if ((byte)packet[3] == (int)CommandCode.GET_POWER_STATE)
+					else if (packet[3] == (int)CommandCode.GET_POWER_STATE)
 					{
 						// POWER STATE acquired event (1: power on button, 2: power off button, 3: shutdown request)
 						if (PowerStateChanged != null)
@@ -905,7 +905,7 @@ namespace CalnoRix
 							PowerStateChanged(this, packet[4] == 1);
 						}
 					}
-					else if ((byte)packet[3] == (int)CommandCode.GET_STREAMING_PIP_CONFIG)
+					else if (packet[3] == (int)CommandCode.GET_STREAMING_PIP_CONFIG)
 					{
 						PIPConfiguration pipConfig = new PIPConfiguration();
 						pipConfig.mainView = new PIPMainView[(int)PIPPosition.Max];
@@ -963,7 +963,7 @@ namespace CalnoRix
 							PIPConfigurationGot(this, pipConfig);
 						}
 					}
-					else if ((byte)packet[3] == (int)CommandCode.COPY_USB_UPDATE_FILES)
+					else if (packet[3] == (int)CommandCode.COPY_USB_UPDATE_FILES)
 					{
 						// USB IMAGE COPY check event
 						if (RMSBoradNotificationGot != null)
@@ -972,7 +972,7 @@ namespace CalnoRix
 							RMSBoradNotificationGot(this, RMSBoardNotification.USB_IMAGE_COPY_RESULT, ba);
 						}
 					}
-					else if ((byte)packet[3] == (int)CommandCode.COPY_FTP_SERVER_UPDATE_FILES)
+					else if (packet[3] == (int)CommandCode.COPY_FTP_SERVER_UPDATE_FILES)
                     {
 						// Copy update file from FTP server event
 						if (RMSBoradNotificationGot != null)
@@ -981,7 +981,7 @@ namespace CalnoRix
 							RMSBoradNotificationGot(this, RMSBoardNotification.FTP_SERVER_IMAGE_COPY_RESULT, ba);
 						}
 					}
-					else if ((byte)packet[3] == (int)CommandCode.DELETE_RECORDING_FILES)
+					else if (packet[3] == (int)CommandCode.DELETE_RECORDING_FILES)
 					{
 						// Clear all recordins file event
 						if (RMSBoradNotificationGot != null)
@@ -990,7 +990,7 @@ namespace CalnoRix
 							RMSBoradNotificationGot(this, RMSBoardNotification.DELETE_ALL_RECORDING_FILES_RESULT, ba);
 						}
 					}
-					else if ((byte)packet[3] == (int)CommandCode.CURRENT_WEIGHT_TO_IR_INPUT_VALUE)
+					else if (packet[3] == (int)CommandCode.CURRENT_WEIGHT_TO_IR_INPUT_VALUE)
                     {
 						// IR Calibration Notififcation event
 						if (IRCalibrationNotificationGot != null)
@@ -1001,15 +1001,15 @@ namespace CalnoRix
 							IRCalibrationNotificationGot(this, result, retry);
 						}
 					}
-					else if ((byte)packet[3] == (int)IWB_InquiryMessage.GET_REQUEST_RESPONSE)
+					else if (packet[3] == (int)IWB_InquiryMessage.GET_REQUEST_RESPONSE)
 					{
 						OnIWBRequestResponseReceived(packet);
 					}
-					else if ((byte)packet[3] == (int)IWB_InquiryMessage.GET_NOTIFICATION)
+					else if (packet[3] == (int)IWB_InquiryMessage.GET_NOTIFICATION)
 					{
 						OnIWBInquiryResponseReceived(packet);	
 					}
-					else if ((byte)packet[3] == (int)IWB_InquiryMessage.IWB_NOTIFICATION)
+					else if (packet[3] == (int)IWB_InquiryMessage.IWB_NOTIFICATION)
 					{
 						OnIWBNotificationReceived(packet);
 					}		
