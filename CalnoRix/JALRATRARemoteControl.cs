@@ -121,18 +121,18 @@ namespace CalnoRix
             {
                 LivecastYouTubeSettings topt = settings.YouTubeSettings;
                 buffer[pos++] = (byte)(topt.IsAccountLinkEnabled ? 1 : 0);
-                pos += CopyStringToBytes(topt.StreamKey, buffer, pos, 64);
+                pos += CopyStringToBytes(topt.StreamKey, buffer, pos, Constants.MaxStreamKeyLength);
             }
             else if (settings.Platform == LivecastPlatform.Facebook)
             {
                 LivecastFacebookSettings fopt = settings.FacebookSettings;
-                pos += CopyStringToBytes(fopt.StreamKey, buffer, pos, 64);
+                pos += CopyStringToBytes(fopt.StreamKey, buffer, pos, Constants.MaxStreamKeyLength);
             }
             else if(settings.Platform == LivecastPlatform.Custom)
             {
                 LivecastCustomSettings copt = settings.CustomSettings;
-                pos += CopyStringToBytes(copt.ServerUrl, buffer, pos, 128);
-                pos += CopyStringToBytes(copt.StreamKey, buffer, pos, 64);
+                pos += CopyStringToBytes(copt.ServerUrl, buffer, pos, Constants.MaxServerURLLength);
+                pos += CopyStringToBytes(copt.StreamKey, buffer, pos, Constants.MaxStreamKeyLength);
             }
             else
             {
