@@ -262,7 +262,7 @@ namespace CalnoRix
         // 획득한 상태들 및 설정값들을 보관하는 멤버 변수들
         ZALBEFENStatus zalbefenStatus = new ZALBEFENStatus();
         GeneralConfiguration generalConfig = new GeneralConfiguration();
-        AudioStatus[] audioStatus = new AudioStatus[8];
+        AudioStatus[] audioStatus = new AudioStatus[Constants.NumofAudioSource];
 
         ProjectorConfiguration projectorConfig = new ProjectorConfiguration();
         ProjectorProtocol[] projectorProtocol = new ProjectorProtocol[Enum.GetNames(typeof(ProjectorCommand)).Length];

@@ -71,7 +71,7 @@ namespace CalnoRix
 								MessageBoxImage.Exclamation, MessageBoxButton.OK);
 						}
 						_controllerModel = ControllerModel.ZALBEFEN_1000;
-						_numofAudioSource = 8;
+						_numofAudioSource = Constants.NumofAudioSource_ZALBEFEN_1000;
 						break;
 
 					case 6:
@@ -88,13 +88,13 @@ namespace CalnoRix
 						else if (packet[4] == 1)
 						{
 							_controllerModel = ControllerModel.ZALBEFEN_1000;
-							_numofAudioSource = 8;
+							_numofAudioSource = Constants.NumofAudioSource_ZALBEFEN_1000;
 							shouldCheckAlive = true;
 						}
 						else if (packet[4] == 2)
 						{
 							_controllerModel = ControllerModel.ZALBEFEN_2000;
-							_numofAudioSource = 7;
+							_numofAudioSource = Constants.NumofAudioSource_ZALBEFEN_2000;
 
 							if (packet[0] == 7)
 							{
@@ -110,13 +110,13 @@ namespace CalnoRix
 						else if (packet[4] == 3)
 						{
 							_controllerModel = ControllerModel.RLC_3000;
-							_numofAudioSource = 4;
+							_numofAudioSource = Constants.NumofAudioSource_RLC_3000;
 							shouldCheckAlive = true;
 						}
 						else if (packet[4] == 8)
 						{
 							_controllerModel = ControllerModel.BLED_SW86;
-							_numofAudioSource = 1;
+							_numofAudioSource = Constants.NumofAudioSource_BLED_SW86;
 							shouldCheckAlive = true;
 						}
 						else
