@@ -507,12 +507,12 @@ namespace CalnoRix
 								receivingIRData.numof = packet[6];
 								receivingIRData.numof |= (packet[7] << 8);
 
-								if (receivingIRData.numof > 480)
+								if (receivingIRData.numof > Constants.MaxRawIRData)
 								{
-									receivingIRData.numof = 480;
+									receivingIRData.numof = Constants.MaxRawIRData;
 								}
 
-								receivingIRData.buffer = new byte[480];
+								receivingIRData.buffer = new byte[Constants.MaxRawIRData];
 								int m = 231;
 
 								if (m > receivingIRData.numof)
@@ -545,11 +545,11 @@ namespace CalnoRix
 									m = maxBlockSize;
 								}
 
-								if (offset < 480)
+								if (offset < Constants.MaxRawIRData)
 								{
-									if (offset + m > 480)
+									if (offset + m > Constants.MaxRawIRData)
 									{
-										m = 480 - offset;
+										m = Constants.MaxRawIRData - offset;
 									}
 
 									Buffer.BlockCopy(packet, 7, receivingIRData.buffer, offset, m);
