@@ -303,7 +303,7 @@ namespace CalnoRix
         public delegate void FileTransferConfigurationGotEventHandler(JALRATRARemoteControl sender, FileTransferConfiguration fileTransferConfig);
         public delegate void StreamingDisplayConfigurationGotEventHandler(JALRATRARemoteControl sender, StreamingDisplayConfiguration streamingDisplayConfig);
         public delegate void StreamingConfigurationGotEventHandler(JALRATRARemoteControl sender, StreamingConfiguration streamingConfig);
-        public delegate void RecordingConfigurationGotEventHandler(JALRATRARemoteControl sender, RecordingConfiguration recordingOSDConfig);
+        public delegate void RecordingConfigurationGotEventHandler(JALRATRARemoteControl sender, RecordingConfiguration recordingConfig);
         public delegate void RecordingProfileConfigurationGetEventHandler(JALRATRARemoteControl sender, RecordingProfileConfiguration recordingProfileConfig);
         public delegate void PIPConfigurationGetEventHandler(JALRATRARemoteControl sender, PIPConfiguration pipConfig);
         public delegate void AutoBootAcquiredEventHandler(JALRATRARemoteControl sender, bool autoBoot);
@@ -311,7 +311,7 @@ namespace CalnoRix
 
         public delegate void ConnectionStatusChangedEventHandler(JALRATRARemoteControl sender, ConnectionStatus connectionStatus);
         public delegate void IWBInformationGotEventHandler(JALRATRARemoteControl sender, IWBInformation iwbInfo);
-        public delegate void StreamingStatusGotEventHandler(JALRATRARemoteControl sender, StreamingStatus streamingConfig);
+        public delegate void StreamingStatusGotEventHandler(JALRATRARemoteControl sender, StreamingStatus streamingStatus);
         public delegate void IWBWiFiInformationGotEventHandler(JALRATRARemoteControl sender, IWBWiFiInformation iwbWiFiInfo);       
         public delegate void IWBInstalledApplicationInfoGotEventHandler(JALRATRARemoteControl sender, byte[] version);
         public delegate void IWBConfigurationGotEventHandler(JALRATRARemoteControl sender, IWBConfiguration iwbConfig);
