@@ -117,22 +117,22 @@ namespace CalnoRix
             int pos = 0;
             buffer[pos++] = (byte)settings.Platform;
             buffer[pos++] = (byte)(settings.IsCurrentPlatform ? 1 : 0);
-            if ((byte)settings.Platform == 0x00)//Youtube
+            if (settings.Platform == LivecastPlatform.YouTube)//Youtube
             {
                 LivecastYouTubeSettings topt = settings.YouTubeSettings;
                 buffer[pos++] = (byte)(topt.IsAccountLinkEnabled ? 1 : 0);
-                pos += CopyStringToBytes(topt.StreamKey, buffer, pos, 64);
+                pos += CopyStringToBytes(topt.StreamKey, buffer, pos, Constants.MaxStreamKeyLength);
             }
             else if (settings.Platform == LivecastPlatform.Facebook)
             {
                 LivecastFacebookSettings fopt = settings.FacebookSettings;
-                pos += CopyStringToBytes(fopt.StreamKey, buffer, pos, 64);
+                pos += CopyStringToBytes(fopt.StreamKey, buffer, pos, Constants.MaxStreamKeyLength);
             }
             else if(settings.Platform == LivecastPlatform.Custom)
             {
                 LivecastCustomSettings copt = settings.CustomSettings;
-                pos += CopyStringToBytes(copt.ServerUrl, buffer, pos, 128);
-                pos += CopyStringToBytes(copt.StreamKey, buffer, pos, 64);
+                pos += CopyStringToBytes(copt.ServerUrl, buffer, pos, Constants.MaxServerURLLength);
+                pos += CopyStringToBytes(copt.StreamKey, buffer, pos, Constants.MaxStreamKeyLength);
             }
             else
             {
