@@ -5,9 +5,6 @@ namespace CalnoRix
         Disconnected = 0,
         Connecting,
         Connected,
-
-        NotConnected = Disconnected,
-        Closed = Disconnected,
     }
 
     public enum ConnectionType 

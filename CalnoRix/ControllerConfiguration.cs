@@ -40,8 +40,6 @@ namespace CalnoRix
     {
         RS232 = 0,
         IR,
-
-        Serial = RS232,
     }
 
     public enum ProjectorDataBits

@@ -285,7 +285,7 @@ namespace CalnoRix
         {
             this.Dispatcher.BeginInvoke((Action)delegate()
             {
-                if (connectionStatus == ConnectionStatus.NotConnected)
+                if (connectionStatus == ConnectionStatus.Disconnected)
                 {
                     this.Close();
                 }

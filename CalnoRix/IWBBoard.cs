@@ -191,9 +191,6 @@ namespace CalnoRix
     {
         FR_60fps = 0,
         FR_30fps,
-
-        F60FPS = FR_60fps,
-        F30FPS = FR_30fps
     }
 
     public struct FileTransferConfiguration

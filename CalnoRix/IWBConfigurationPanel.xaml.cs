@@ -526,7 +526,7 @@ namespace CalnoRix
                 
                     WbRemote.Instance.Connect();
                 }
-                else if(connectionStatus == ConnectionStatus.NotConnected)
+                else if(connectionStatus == ConnectionStatus.Disconnected)
                 {
                     WbRemote.Instance.Disconnect();
                 }

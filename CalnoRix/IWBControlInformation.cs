@@ -7,8 +7,6 @@ namespace CalnoRix
         ZALBEFEN_2000,
         RLC_3000,
         BLED_SW86 = 8,
-
-        BI_V51 = Unknown_or_IAP // IAP (recovery) mode
     }
 
     public enum IRCalibrationResult : byte

@@ -457,13 +457,13 @@ namespace CalnoRix
 			case IWB_InquiryMessage.RECORDING_PROFILE_CONFIGURATION:
 				if(responseCode == IWB_ResponseCode.Success) {
 					int index = 7;
-					recordingProfileConfig.highQualityProfile.frameRate				= (packet[index++] == 0)? FrameRate.F60FPS: FrameRate.F30FPS;
+					recordingProfileConfig.highQualityProfile.frameRate				= (packet[index++] == 0)? FrameRate.FR_60fps: FrameRate.FR_30fps;
 					recordingProfileConfig.highQualityProfile.bitrateKbps				 = (ushort)(packet[index++] << 8);
 					recordingProfileConfig.highQualityProfile.bitrateKbps				|= packet[index++];
-					recordingProfileConfig.mediumQualityProfile.frameRate			= (packet[index++] == 0)? FrameRate.F60FPS: FrameRate.F30FPS;
+					recordingProfileConfig.mediumQualityProfile.frameRate			= (packet[index++] == 0)? FrameRate.FR_60fps: FrameRate.FR_30fps;
 					recordingProfileConfig.mediumQualityProfile.bitrateKbps			= (ushort)(packet[index++] << 8);
 					recordingProfileConfig.mediumQualityProfile.bitrateKbps			|= packet[index++];
-					recordingProfileConfig.lowQualityProfile.frameRate					= (packet[index++] == 0)? FrameRate.F60FPS: FrameRate.F30FPS;
+					recordingProfileConfig.lowQualityProfile.frameRate					= (packet[index++] == 0)? FrameRate.FR_60fps: FrameRate.FR_30fps;
 					recordingProfileConfig.lowQualityProfile.bitrateKbps				= (ushort)(packet[index++] << 8);
 					recordingProfileConfig.lowQualityProfile.bitrateKbps				|= packet[index++];
 

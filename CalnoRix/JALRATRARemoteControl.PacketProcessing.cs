@@ -402,7 +402,7 @@ namespace CalnoRix
 						{
 							n = 5;
 
-							projectorConfig.controlType = (packet[n++] == 0) ? ProjectorControlType.Serial : ProjectorControlType.IR;
+							projectorConfig.controlType = (packet[n++] == 0) ? ProjectorControlType.RS232 : ProjectorControlType.IR;
 							byte[] bytes = Encoding.Convert(Encoding.ASCII, Encoding.Default, packet, n, 24);
 							string s = Encoding.Default.GetString(bytes);
 							projectorConfig.modelName = "";
@@ -806,7 +806,7 @@ namespace CalnoRix
 					else if (packet[3] == (int)CommandCode.GET_STREAMING_DISPLAY_CONFIG)
 					{
 						int n = packet[4];
-						streamingDisplayConfig.pipSize = Enum.IsDefined(typeof(PIPSize), n) ? (PIPSize)n : PIPSize.Size1;
+						streamingDisplayConfig.pipSize = Enum.IsDefined(typeof(PIPSize), n) ? (PIPSize)n : PIPSize.Small;
 
 						n = packet[5];
 						streamingDisplayConfig.pipPosition = Enum.IsDefined(typeof(PIPPosition), n) ? (PIPPosition)n : PIPPosition.TopLeft;

@@ -305,7 +305,7 @@ namespace CalnoRix
 
 						IsConnectionParameterControlEnabled = false;
 						IsEnableControl = true;
-						if (remoteControl.ControllerModel == ControllerModel.BI_V51)
+						if (remoteControl.ControllerModel == ControllerModel.Unknown_or_IAP)
 						{
 							foreach (TabItem item in tabControl.Items)
 							{

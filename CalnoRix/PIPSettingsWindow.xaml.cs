@@ -228,7 +228,7 @@ namespace CalnoRix
 		{
 			this.Dispatcher.BeginInvoke(new Action(() =>
 			{
-				if (connectionStatus == ConnectionStatus.Closed)
+				if (connectionStatus == ConnectionStatus.Disconnected)
 					this.Close();
 			}));
 		}

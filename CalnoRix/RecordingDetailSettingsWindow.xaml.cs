@@ -21,8 +21,8 @@ namespace CalnoRix
         private static readonly Dictionary<FrameRate, string> frameRates =
             new Dictionary<FrameRate, string>
             {
-                { FrameRate.F30FPS, "30 fps" },
-                { FrameRate.F60FPS, "60 fps" },
+                { FrameRate.FR_30fps, "30 fps" },
+                { FrameRate.FR_60fps, "60 fps" },
             };
 
         private JALRATRARemoteControl remoteControl;

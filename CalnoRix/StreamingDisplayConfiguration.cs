@@ -6,7 +6,6 @@ namespace CalnoRix
         Medium,
         Large,
 
-        Size1 = Small,
         Max = 4 // PIPConfiguration holds Max - 1 sizes
     }
     public enum PIPPosition

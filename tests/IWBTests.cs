@@ -85,12 +85,12 @@ namespace CalnoRix.Tests
                     Assert.Equal(3, remoteControl.GetStreamingRecordingCountDownSeconds());
                     remoteControl.SendRecordingProfileConfigurationQuery();
                     RecordingProfileConfiguration config = profiles.Next();
-                    Assert.Equal((FrameRate.F60FPS, (ushort)8000), (config.highQualityProfile.frameRate, config.highQualityProfile.bitrateKbps));
+                    Assert.Equal((FrameRate.FR_60fps, (ushort)8000), (config.highQualityProfile.frameRate, config.highQualityProfile.bitrateKbps));
 
                     Assert.True(remoteControl.SetStreamingRecordingCountDownSeconds(10));
                     Assert.Equal(10, streaming.Next().countDownSeconds);
-                    config.highQualityProfile = new VideoQualityProfile { frameRate = FrameRate.F30FPS, bitrateKbps = 6000 };
-                    config.mediumQualityProfile = new VideoQualityProfile { frameRate = FrameRate.F60FPS, bitrateKbps = 3500 };
+                    config.highQualityProfile = new VideoQualityProfile { frameRate = FrameRate.FR_30fps, bitrateKbps = 6000 };
+                    config.mediumQualityProfile = new VideoQualityProfile { frameRate = FrameRate.FR_60fps, bitrateKbps = 3500 };
                     config.lowQualityProfile.bitrateKbps = 1200;
                     Assert.True(remoteControl.SetRecordingProfileConfiguration(config));
                     ControllerStandIn.AwaitTaken(remoteControl);
@@ -101,9 +101,9 @@ namespace CalnoRix.Tests
                     Assert.Equal((true, 120, 10), (streamingConfig.isStreamingRecordingAllowed, streamingConfig.maxDuration, streamingConfig.countDownSeconds));
                     remoteControl.SendRecordingProfileConfigurationQuery();
                     RecordingProfileConfiguration config = profiles.Next();
-                    Assert.Equal((FrameRate.F30FPS, (ushort)6000), (config.highQualityProfile.frameRate, config.highQualityProfile.bitrateKbps));
-                    Assert.Equal((FrameRate.F60FPS, (ushort)3500), (config.mediumQualityProfile.frameRate, config.mediumQualityProfile.bitrateKbps));
-                    Assert.Equal((FrameRate.F30FPS, (ushort)1200), (config.lowQualityProfile.frameRate, config.lowQualityProfile.bitrateKbps));
+                    Assert.Equal((FrameRate.FR_30fps, (ushort)6000), (config.highQualityProfile.frameRate, config.highQualityProfile.bitrateKbps));
+                    Assert.Equal((FrameRate.FR_60fps, (ushort)3500), (config.mediumQualityProfile.frameRate, config.mediumQualityProfile.bitrateKbps));
+                    Assert.Equal((FrameRate.FR_30fps, (ushort)1200), (config.lowQualityProfile.frameRate, config.lowQualityProfile.bitrateKbps));
                 }
             }
         }
