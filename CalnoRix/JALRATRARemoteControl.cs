@@ -117,7 +117,7 @@ namespace CalnoRix
             int pos = 0;
             buffer[pos++] = (byte)settings.Platform;
             buffer[pos++] = (byte)(settings.IsCurrentPlatform ? 1 : 0);
-            if (settings.Platform == LivecastPlatform.YouTube)//Youtube
+            if (settings.Platform == LivecastPlatform.YouTube)
             {
                 LivecastYouTubeSettings topt = settings.YouTubeSettings;
                 buffer[pos++] = (byte)(topt.IsAccountLinkEnabled ? 1 : 0);
