@@ -55,7 +55,7 @@ namespace CalnoRix
             this.remoteControl = remoteControl;
             remoteControl.RecordingDiskInformationGot += new JALRATRARemoteControl.RecordingDiskInformationGotEventHandler(remoteControl_RecordingDiskInformationGot);
             remoteControl.MovingRecordingFileResultGot += new JALRATRARemoteControl.MovingRecordingFileResultGotEventHandler(remoteControl_MovingRecordingFileResultGot);
-            remoteControl.RMSBoradNotificationGot += new JALRATRARemoteControl.RMSBoradNotificationGotEventHandler(remoteControl_RMSBoradNotificationGot);
+            remoteControl.RMSBoardNotificationGot += new JALRATRARemoteControl.RMSBoardNotificationGotEventHandler(remoteControl_RMSBoardNotificationGot);
             remoteControl.ConnectionStatusChanged += new JALRATRARemoteControl.ConnectionStatusChangedEventHandler(remoteControl_ConnectionStatusChanged);
             remoteControl.GetRecordingDiskInformation();
             InformationForNoItems = "녹화 파일 정보 확인하고 있습니다...";
@@ -124,7 +124,7 @@ namespace CalnoRix
         {
             remoteControl.RecordingDiskInformationGot -= remoteControl_RecordingDiskInformationGot;
             remoteControl.MovingRecordingFileResultGot -= remoteControl_MovingRecordingFileResultGot;
-            remoteControl.RMSBoradNotificationGot -= remoteControl_RMSBoradNotificationGot;
+            remoteControl.RMSBoardNotificationGot -= remoteControl_RMSBoardNotificationGot;
             remoteControl.ConnectionStatusChanged -= remoteControl_ConnectionStatusChanged;
 
             if (remoteControl.IsConnected)
@@ -202,7 +202,7 @@ namespace CalnoRix
             });
         }
 
-        private void remoteControl_RMSBoradNotificationGot(JALRATRARemoteControl sender, RMSBoardNotification item, byte[] data)
+        private void remoteControl_RMSBoardNotificationGot(JALRATRARemoteControl sender, RMSBoardNotification item, byte[] data)
         {
             this.Dispatcher.BeginInvoke((Action)delegate()
             {
@@ -210,7 +210,7 @@ namespace CalnoRix
                 {
                     if (data[0] == 0)
                     {
-                        if (WaitForFormatingSSD())
+                        if (WaitForFormattingSSD())
                             MessageBoxDisplay(Languages.Texts.Information, "SSD포맷이 완료되었습니다.");
                         else
                             MessageBoxDisplay(Languages.Texts.Error, "대기시간이 초과되었습니다.\nSSD포맷 중 문제가 생겼을 수 있습니다.\n컨트롤러 전원을 껐다가 켠 후 다시 시도해 주시기 바랍니다.", MessageBoxImage.Error);
@@ -234,7 +234,7 @@ namespace CalnoRix
             });
         }
 
-        private bool WaitForFormatingSSD()
+        private bool WaitForFormattingSSD()
         {
             const int MaxTimeoutInSeconds = 240;
             bool success = false;

@@ -553,21 +553,21 @@ namespace CalnoRix
             }));
         }
 
-        private void remoteControl_RecordingConfigurationGot(JALRATRARemoteControl sender, RecordingConfiguration recordingConrig)
+        private void remoteControl_RecordingConfigurationGot(JALRATRARemoteControl sender, RecordingConfiguration recordingConfig)
         {
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
-                RecordingQuality = (int)recordingConrig.videoQuality;
-                MaxRecordingDuration = recordingConrig.maxDuration / 60;
+                RecordingQuality = (int)recordingConfig.videoQuality;
+                MaxRecordingDuration = recordingConfig.maxDuration / 60;
             }));
         }
 
-        private void remoteControl_FileTransferConfigurationGot(JALRATRARemoteControl sender, FileTransferConfiguration fileTransferConrig)
+        private void remoteControl_FileTransferConfigurationGot(JALRATRARemoteControl sender, FileTransferConfiguration fileTransferConfig)
         {
             this.Dispatcher.BeginInvoke(new Action(() =>
             {
-                FTPServerIPAddressText = ConvertToIPAddressText(fileTransferConrig.ipAddress);
-                FTPServerPath = fileTransferConrig.path;
+                FTPServerIPAddressText = ConvertToIPAddressText(fileTransferConfig.ipAddress);
+                FTPServerPath = fileTransferConfig.path;
             }));
         }
 

@@ -16,7 +16,7 @@ namespace CalnoRix
 	{
         #region PIP
 
-        public void SetPIPConfiguration(Color borderColor, byte borderTickness)
+        public void SetPIPConfiguration(Color borderColor, byte borderThickness)
         {
             byte[] packet = new byte[10]{
                 10,
@@ -24,7 +24,7 @@ namespace CalnoRix
                 0xff, // Source: PC
                 0x36, // Command
                 0x00, // Set
-                borderColor.R, borderColor.G, borderColor.B, borderTickness,
+                borderColor.R, borderColor.G, borderColor.B, borderThickness,
                 0x00
             };
 

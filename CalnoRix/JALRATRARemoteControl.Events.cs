@@ -169,7 +169,7 @@ namespace CalnoRix
         /// <summary>
         /// Board Notification
         /// </summary>
-        public event RMSBoradNotificationGotEventHandler RMSBoradNotificationGot;
+        public event RMSBoardNotificationGotEventHandler RMSBoardNotificationGot;
         /// <summary>
         /// 카메라 정보에 관한 정보가 수신되었을 때 발생하는 추상화된 이벤트 핸들러입니다.
         /// </summary>

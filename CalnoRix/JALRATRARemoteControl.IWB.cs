@@ -141,8 +141,8 @@ namespace CalnoRix
 						SendCommand(Command.GET_RMS_FIRMWARE_VERSION, 0);
 
 					if(_controllerModel == CalnoRix.ControllerModel.ZALBEFEN_2000 || _controllerModel == CalnoRix.ControllerModel.BLED_SW86) {
-						var playload = new byte[1] { 0 };
-						SendIWBInquiry(IWB_InquiryMessage.IWB_INFORMATION, playload);
+						var payload = new byte[1] { 0 };
+						SendIWBInquiry(IWB_InquiryMessage.IWB_INFORMATION, payload);
 					}
 
 					isIWBServiceReady = true;
@@ -153,8 +153,8 @@ namespace CalnoRix
 
 					if(_controllerModel == CalnoRix.ControllerModel.ZALBEFEN_2000 || _controllerModel == CalnoRix.ControllerModel.BLED_SW86) {
 						if(!isIWBBoardAppInfoGot) {
-							var playload = new byte[1] { 0 };
-							SendIWBInquiry(IWB_InquiryMessage.INSTALLED_APP_INFO, playload);
+							var payload = new byte[1] { 0 };
+							SendIWBInquiry(IWB_InquiryMessage.INSTALLED_APP_INFO, payload);
 						}
 					}
 					timerWaitIWBServiceReady = new Timer(TimerCallback_WaitIWBServiceReadyTimeout);
@@ -178,8 +178,8 @@ namespace CalnoRix
 					}
 					iwbWiFiInfo.indexRetrievingAP = 0;
 					if(iwbWiFiInfo.numofAP > 0) {
-						var playload = new byte[1] { (byte)iwbWiFiInfo.indexRetrievingAP };
-						SendIWBInquiry(IWB_InquiryMessage.WIFI_AP, playload);
+						var payload = new byte[1] { (byte)iwbWiFiInfo.indexRetrievingAP };
+						SendIWBInquiry(IWB_InquiryMessage.WIFI_AP, payload);
 					}
 					else {
 						if(IWBWiFiInformationGot != null) IWBWiFiInformationGot(this, iwbWiFiInfo);
@@ -212,8 +212,8 @@ namespace CalnoRix
 					iwbWiFiInfo.listAP.Add(wifiAP);
 
 					if (++iwbWiFiInfo.indexRetrievingAP < iwbWiFiInfo.numofAP) {
-						var playload = new byte[1] { (byte)iwbWiFiInfo.indexRetrievingAP };
-						SendIWBInquiry(IWB_InquiryMessage.WIFI_AP, playload);
+						var payload = new byte[1] { (byte)iwbWiFiInfo.indexRetrievingAP };
+						SendIWBInquiry(IWB_InquiryMessage.WIFI_AP, payload);
 					}
 					else {
 						if(IWBWiFiInformationGot != null) IWBWiFiInformationGot(this, iwbWiFiInfo);
@@ -440,8 +440,8 @@ namespace CalnoRix
 					iwbInfo.isIWBBoardPresent = isIWBBoardPresent;
 					if(isIWBBoardPresent) {
 						if (!isIWBBoardAppInfoGot) {
-							var playload = new byte[1] { 0 };
-							SendIWBInquiry(IWB_InquiryMessage.INSTALLED_APP_INFO, playload);
+							var payload = new byte[1] { 0 };
+							SendIWBInquiry(IWB_InquiryMessage.INSTALLED_APP_INFO, payload);
 
 							sendNext = false;
 						}
@@ -502,8 +502,8 @@ namespace CalnoRix
 				}
 
 				if (iwbWiFiInfo.numofAP > 0) {
-					var playload = new byte[1] { (byte)iwbWiFiInfo.indexRetrievingAP };
-					SendIWBInquiry(IWB_InquiryMessage.WIFI_AP, playload);
+					var payload = new byte[1] { (byte)iwbWiFiInfo.indexRetrievingAP };
+					SendIWBInquiry(IWB_InquiryMessage.WIFI_AP, payload);
 				}
 				else {
 					if(IWBWiFiInformationGot != null) IWBWiFiInformationGot(this, iwbWiFiInfo);

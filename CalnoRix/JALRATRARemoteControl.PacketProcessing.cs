@@ -454,7 +454,7 @@ namespace CalnoRix
 							projectorProtocol[index].sendRepeat = (byte)(packet[30] + 1);
 							projectorProtocol[index].sendInterval = (float)(0.5 + (packet[31] * 0.5));
 
-							// IR FUNCTION CONGIG acquired event
+							// IR FUNCTION CONFIG acquired event
 							if (ProjectorProtocolGot != null)
 							{
 								ProjectorProtocolGot(this, (ProjectorCommand)(packet[4] - 1), projectorProtocol[index]);
@@ -966,33 +966,33 @@ namespace CalnoRix
 					else if (packet[3] == (int)CommandCode.COPY_USB_UPDATE_FILES)
 					{
 						// USB IMAGE COPY check event
-						if (RMSBoradNotificationGot != null)
+						if (RMSBoardNotificationGot != null)
 						{
 							byte[] ba = { packet[4] };
-							RMSBoradNotificationGot(this, RMSBoardNotification.USB_IMAGE_COPY_RESULT, ba);
+							RMSBoardNotificationGot(this, RMSBoardNotification.USB_IMAGE_COPY_RESULT, ba);
 						}
 					}
 					else if (packet[3] == (int)CommandCode.COPY_FTP_SERVER_UPDATE_FILES)
                     {
 						// Copy update file from FTP server event
-						if (RMSBoradNotificationGot != null)
+						if (RMSBoardNotificationGot != null)
 						{
 							byte[] ba = { packet[4] };
-							RMSBoradNotificationGot(this, RMSBoardNotification.FTP_SERVER_IMAGE_COPY_RESULT, ba);
+							RMSBoardNotificationGot(this, RMSBoardNotification.FTP_SERVER_IMAGE_COPY_RESULT, ba);
 						}
 					}
 					else if (packet[3] == (int)CommandCode.DELETE_RECORDING_FILES)
 					{
-						// Clear all recordins file event
-						if (RMSBoradNotificationGot != null)
+						// Clear all recording files event
+						if (RMSBoardNotificationGot != null)
 						{
 							byte[] ba = { packet[4], packet[5] };
-							RMSBoradNotificationGot(this, RMSBoardNotification.DELETE_ALL_RECORDING_FILES_RESULT, ba);
+							RMSBoardNotificationGot(this, RMSBoardNotification.DELETE_ALL_RECORDING_FILES_RESULT, ba);
 						}
 					}
 					else if (packet[3] == (int)CommandCode.CURRENT_WEIGHT_TO_IR_INPUT_VALUE)
                     {
-						// IR Calibration Notififcation event
+						// IR Calibration Notification event
 						if (IRCalibrationNotificationGot != null)
 						{
 							byte result = packet[4];

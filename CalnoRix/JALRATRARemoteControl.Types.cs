@@ -288,13 +288,13 @@ namespace CalnoRix
         public delegate void IPConfigurationGotEventHandler(JALRATRARemoteControl sender, IPConfiguration ipConfig);
         public delegate void RMSVersionGotEventHandler(JALRATRARemoteControl sender, byte major, byte minor, byte micro, byte nano, byte micomMajor, byte micomMinor);
         public delegate void ProjectorConfigurationGotEventHandler(JALRATRARemoteControl sender, ProjectorConfiguration projectorConfig);
-        public delegate void ScreenElevatorConfigurationGotEventHandler(JALRATRARemoteControl sender, ScreenElevatorConfiguration screenElevatorConig);
+        public delegate void ScreenElevatorConfigurationGotEventHandler(JALRATRARemoteControl sender, ScreenElevatorConfiguration screenElevatorConfig);
         public delegate void IRDataGotEventHandler(JALRATRARemoteControl sender, ProjectorCommand projectorCommand, byte[] data);
         public delegate void GeneralConfigurationGotEventHandler(JALRATRARemoteControl sender, GeneralConfiguration generalConfig);
         public delegate void FirmwareVersionGotEventHandler(JALRATRARemoteControl sender, byte major, byte minor);
         public delegate void RMSUSBMemoryStatusGotEventHandler(JALRATRARemoteControl sender, RMSUSBUpdateFileInfo info);
         public delegate void PowerStateChangedEventHandler(JALRATRARemoteControl sender, Boolean powerOn);
-        public delegate void RMSBoradNotificationGotEventHandler(JALRATRARemoteControl sender, RMSBoardNotification item, byte[] data);
+        public delegate void RMSBoardNotificationGotEventHandler(JALRATRARemoteControl sender, RMSBoardNotification item, byte[] data);
         public delegate void RecordingDiskInformationGotEventHandler(JALRATRARemoteControl sender, RecordingDiskInformation recordingDiskInfo);
         public delegate void MovingRecordingFileStatusGotEventHandler(JALRATRARemoteControl sender, bool copying, long sizeCopied);
         public delegate void MovingRecordingFileResultGotEventHandler(JALRATRARemoteControl sender, byte result, byte errorCode);

@@ -21,7 +21,7 @@ namespace CalnoRix
             remoteControl.OnLivecastAuthSiteInfoReceived += remoteControl_OnLivecastAuthSiteInfoReceived;
 
             WbRemote.Instance.RefreshAccountInfo();
-            WbRemote.Instance.RefershLivecastPlatformSettings();
+            WbRemote.Instance.RefreshLivecastPlatformSettings();
         }
 
         public void Dispose()

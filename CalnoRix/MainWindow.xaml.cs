@@ -19,7 +19,7 @@ namespace CalnoRix
 		private static MainWindow instance = null;
 
 		private List<string> serialPortCBItems;
-		private List<string> _baudarteCBItems = new List<string>(){
+		private List<string> _baudrateCBItems = new List<string>(){
 				Languages.Texts.Auto,
 				"600",
 				"1200",
@@ -109,7 +109,7 @@ namespace CalnoRix
 
 		public List<string> BaudrateCBItems
 		{
-			get { return _baudarteCBItems; }
+			get { return _baudrateCBItems; }
 		}
 
 		public string Baudrate

@@ -53,8 +53,8 @@ namespace CalnoRix
 		public void SetRemoteControl(JALRATRARemoteControl remoteControl)
 		{
 			this.remoteControl = remoteControl;
-			this.preventApply = true;	// suppressromize automatic application
-			this.preventApplyGeneral = true;	// suppressromize automatic application
+			this.preventApply = true;	// suppress automatic application
+			this.preventApplyGeneral = true;	// suppress automatic application
 
 			remoteControl.StreamingDisplayConfigurationGot += this.remoteControl_StreamingDisplayConfigurationGot;
 			remoteControl.PIPConfigurationGot += this.remoteControl_PIPConfigurationGot;
@@ -362,7 +362,7 @@ namespace CalnoRix
 
 		private void UpdateSizeMargin()
 		{
-			this.preventApplySizeMargin = true;	// suppressromize automatic application
+			this.preventApplySizeMargin = true;	// suppress automatic application
 			
 			this._pipWidth = this.pipWidthHeight[(int)this._pipSize].width;
 			this._pipHeight = this.pipWidthHeight[(int)this._pipSize].height;

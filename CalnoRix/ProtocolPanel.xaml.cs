@@ -20,7 +20,7 @@ namespace CalnoRix
         public event TestClickEventHandler TestClick;
         public event EventHandler ApplyButtonClick;
 
-        #region Private Propertiess
+        #region Private Properties
 
         private string _baudrate;
         private ProjectorDataBits _dataBits;
@@ -32,7 +32,7 @@ namespace CalnoRix
         private ProjectorSourceSelectForInputMode _sourceSelectForVGA1;
         private ProjectorSourceSelectForInputMode _sourceSelectForVGA2;
 
-        private List<string> _baudarteCBItems = new List<string>
+        private List<string> _baudrateCBItems = new List<string>
         {
             "600", 
             "1200", 
@@ -301,7 +301,7 @@ namespace CalnoRix
 
         public List<string> BaudrateCBItems
         {
-            get { return _baudarteCBItems; }
+            get { return _baudrateCBItems; }
         }
 
         public List<string> DataBitsCBItems
@@ -623,15 +623,15 @@ namespace CalnoRix
 
         private String ConvertBytesToCommand(byte[] bytes)
         {
-            List<string> charaters = new List<string>();
+            List<string> characters = new List<string>();
             if (bytes != null)
             {
                 foreach (var b in bytes)
                 {
-                    charaters.Add(b.ToString("X2"));
+                    characters.Add(b.ToString("X2"));
                 }
             }
-            return string.Join(" ", charaters.ToArray());
+            return string.Join(" ", characters.ToArray());
         }
     }
 }

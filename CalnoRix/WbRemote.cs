@@ -17,7 +17,7 @@ namespace CalnoRix
         private static readonly Lazy<WbRemote> lazy = new Lazy<WbRemote>(() => new WbRemote());
         private JALRATRARemoteControl wbDevice;
         private ManualResetEventSlim waitEvent = new ManualResetEventSlim(false);
-        private object sycnLock = new object();
+        private object syncLock = new object();
 
         // UI showing information
         private bool isConnected;
@@ -385,7 +385,7 @@ namespace CalnoRix
             StreamKey = settings.YouTubeSettings.StreamKey;
         }
 
-        public void RefershLivecastPlatformSettings()
+        public void RefreshLivecastPlatformSettings()
         {
             this.wbDevice.GetCurrentLivecastPlatformSettings();
         }

@@ -124,7 +124,7 @@ namespace CalnoRix.Tests
                 {
                     WbRemote remote = WbRemote.Instance;
                     remote.RefreshAccountInfo();
-                    remote.RefershLivecastPlatformSettings();
+                    remote.RefreshLivecastPlatformSettings();
                     Assert.False(users.Next().HasAccountLinked);
 
                     remote.TestInternetConnection(out IWB_ResponseCode result);
@@ -198,7 +198,7 @@ namespace CalnoRix.Tests
                     r.RecordingDiskInformationGot += (s, d) => disks.Add((d.errorCode, d.usbRemainedCapacity, d.files.Select(f => (f.Name, f.Size)).ToArray()));
                     r.MovingRecordingFileResultGot += (s, result, errorCode) => moveResults.Add((result, errorCode));
                     r.MovingRecordingFileStatusGot += (s, copying, sizeCopied) => moveStatus.Add((copying, sizeCopied));
-                    r.RMSBoradNotificationGot += (s, item, data) => notifications.Add((item, data));
+                    r.RMSBoardNotificationGot += (s, item, data) => notifications.Add((item, data));
                 }))
                 {
                     remoteControl.GetRecordingDiskInformation();
