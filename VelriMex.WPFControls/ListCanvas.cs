@@ -244,7 +244,7 @@ namespace VelriMex.WPFControls
         #region private / protected members
             /// <summary>
             /// The region that ItemVMs can be placed on (including the ContentItem) that provides the correct mapping ratio from the ViewModelBoundary.
-            /// Callculated in ArrangeOverride
+            /// Calculated in ArrangeOverride
             /// </summary>
             public Rect ItemsCanvasBoundary { get; protected set; }
             
